@@ -1,5 +1,5 @@
 using UnityEngine;
-using GalberioLibs.IAP;
+using GalberioLibs;
 
 public class BuyGoldButton : MonoBehaviour {
 	/// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -309,7 +310,7 @@ public class GameManager : MonoBehaviour
         currentStage = PlayerPrefs.GetInt("Current Stage", 0);
         // Coin and best-score values go through MD5Value, and PlayerPrefs holds a copy that is
         // rewritten after each change.
-        bestInfinite = MD5Value.Instance.SetInt("bestInfinite", int.Parse(PlayerPrefs.GetString("bestInfinite", "0")));
+        bestInfinite = MD5Value.Instance.SetInt("bestInfinite", PlayerPrefs.GetInt("bestInfinite", 0));
         MD5Value.Instance.SetInt("hidden", PlayerPrefs.GetInt("Hidden Stage", -1));
         // Moves a balance stored as a string under "My Coins" into the int key "My Golds". The old
         // key is deleted, so this runs at most once per install.

@@ -11,7 +11,13 @@ public enum eQuestType {
 	NextInfinite,
 	ClearTimeInfinite,
 	GetCoin,
-	ReviveADs
+	ReviveADs,
+	Coin,
+	Gacha,
+	Revive,
+	NeverDie,
+	Clear,
+	HiddenFlower
 }
 
 [Serializable]

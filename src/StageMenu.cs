@@ -150,7 +150,7 @@ public class StageMenu : MonoBehaviour ,ISelectHandler
 	/// <summary>
 	/// index is one-based; values below 1 and calls with isSelect false do nothing.
 	/// </summary>
-	public void InitScroll(int index, bool isSelect)
+	public void InitScroll(int index, bool isSelect = true)
 	{
 		if (!isSelect)
 		{
