@@ -1,0 +1,107 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+/// <summary>
+/// What a scene file would hold, made in code: named objects with their components. Art is blank
+/// (empty sprites, clips with only a length). Builders set inspector fields on an inactive root
+/// first and activate it last, so Awake sees the fields as under Unity.
+/// </summary>
+public static class Make
+{
+	public static GameObject Obj(string name, Transform parent = null, bool active = true)
+	{
+		GameObject go = new GameObject(name, typeof(RectTransform));
+		if (!active)
+		{
+			go.SetActive(false);
+		}
+		if (parent != null)
+		{
+			go.transform.SetParent(parent, false);
+		}
+		return go;
+	}
+
+	public static T Add<T>(string name, Transform parent, bool active = true) where T : Component
+	{
+		return Obj(name, parent, active).AddComponent<T>();
+	}
+
+	public static Text Text(string name, Transform parent, string text = "")
+	{
+		Text t = Add<Text>(name, parent);
+		t.text = text;
+		return t;
+	}
+
+	public static Image Image(string name, Transform parent)
+	{
+		Image image = Add<Image>(name, parent);
+		image.sprite = Sprite(name);
+		return image;
+	}
+
+	/// <summary>A button with its label child NAME_Text; the click runs the given handler.</summary>
+	public static Button Button(string name, Transform parent, UnityAction onClick = null, string label = null)
+	{
+		Button button = Add<Button>(name, parent);
+		if (onClick != null)
+		{
+			button.onClick.AddListener(onClick);
+		}
+		if (label != null)
+		{
+			Text(name + "_Text", button.transform, label);
+		}
+		return button;
+	}
+
+	public static Toggle Toggle(string name, Transform parent, ToggleGroup group = null, bool isOn = false)
+	{
+		Toggle toggle = Add<Toggle>(name, parent);
+		toggle.graphic = Add<Image>(name + "_Check", toggle.transform);
+		toggle.isOn = isOn;
+		toggle.group = group;
+		return toggle;
+	}
+
+	public static Sprite Sprite(string name)
+	{
+		return new Sprite { name = name };
+	}
+
+	public static AnimationClip Clip(string name, float length)
+	{
+		return new AnimationClip { name = name, length = length };
+	}
+
+	public static Animator Animator(GameObject go)
+	{
+		return go.AddComponent<Animator>();
+	}
+
+	/// <summary>A fade that reaches its end colour after the given seconds (ColorChanger on a Graphic).</summary>
+	public static ColorChanger Fade(string name, Transform parent, float time, bool active = false)
+	{
+		GameObject go = Obj(name, parent, active);
+		go.AddComponent<Image>();
+		ColorChanger fade = go.AddComponent<ColorChanger>();
+		fade.time = time;
+		fade.isRealTime = true;
+		fade.startColor = new Color(0f, 0f, 0f, 0f);
+		fade.endColor = Color.black;
+		return fade;
+	}
+
+	public static T[] Array<T>(int count, Func<int, T> item)
+	{
+		T[] items = new T[count];
+		for (int i = 0; i < count; i++)
+		{
+			items[i] = item(i);
+		}
+		return items;
+	}
+}
