@@ -4,8 +4,10 @@ using UnityEngine;
 /// Vertical motion of the player, stepped by PlayerInfo through CheckCollision once per physics
 /// step. A jump starts only from the ground (or a ridden platform) at jumpSpeed; letting go of the
 /// key while still rising faster than minJumpSpeed cuts the speed to minJumpSpeed, so a tap gives a
-/// short jump and holding gives a long one. gravity pulls the body back down to the height it
-/// jumped from, where it lands. Horizontal motion is left to PlayerInfo.
+/// short jump and holding gives a long one. gravity pulls the body back down to its ground height,
+/// where it lands: the height it last stood at on its own feet (the path, not a ridden platform),
+/// so a jump off a platform comes down on the path's level. Horizontal motion is left to
+/// PlayerInfo.
 /// Collisions with tagged colliders are passed to CollisionTagCallback with the way the body moved
 /// during the last step (y &lt; 0 when it came down onto the collider from above).
 /// </summary>
@@ -46,6 +48,7 @@ public class JumpPhysics : MonoBehaviour
 	void Awake ()
 	{
 		lastPosition = transform.position;
+		groundHeight = transform.position.y;
 	}
 
 	/// <summary>
@@ -54,7 +57,9 @@ public class JumpPhysics : MonoBehaviour
 	public void JumpInputDown (bool isPressed)
 	{
 		if (isPressed && (isGrounded || IsRide)) {
-			groundHeight = transform.position.y;
+			if (!IsRide) {
+				groundHeight = transform.position.y;
+			}
 			verticalSpeed = jumpSpeed;
 			isGrounded = false;
 			IsRide = false;
@@ -93,6 +98,7 @@ public class JumpPhysics : MonoBehaviour
 		}
 
 		if (isGrounded) {
+			groundHeight = transform.position.y;
 			return;
 		}
 

@@ -3,11 +3,6 @@ using Xunit;
 
 public class CoinTests : Fresh
 {
-	static GameManager NewGameManager()
-	{
-		return new GameObject("GameManager").AddComponent<GameManager>();
-	}
-
 	[Fact]
 	public void CoinsEarnedAndSpentAreKeptAcrossLaunchesAndCapped()
 	{

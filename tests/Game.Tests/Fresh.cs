@@ -22,4 +22,17 @@ public abstract class Fresh
 	{
 		Engine.Reset();
 	}
+
+	/// <summary>A GameManager alone, with the given stages and no characters.</summary>
+	protected static GameManager NewGameManager(params StageData[] stages)
+	{
+		GameObject go = new GameObject("GameManager");
+		go.SetActive(false);
+		GameManager manager = go.AddComponent<GameManager>();
+		manager.stageData = new System.Collections.Generic.List<StageData>(stages);
+		manager.animalData = new System.Collections.Generic.List<AnimalData>();
+		manager.goldData = new System.Collections.Generic.List<BuyGoldData>();
+		go.SetActive(true);
+		return manager;
+	}
 }
