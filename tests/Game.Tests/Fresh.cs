@@ -23,6 +23,29 @@ public abstract class Fresh
 		Engine.Reset();
 	}
 
+	/// <summary>Starts the game as the host does and waits until the title is up.</summary>
+	protected static void Launch()
+	{
+		Boot.Start();
+		Engine.Run(5f);
+	}
+
+	/// <summary>Runs host commands, one a line.</summary>
+	protected static void Do(params string[] commands)
+	{
+		foreach (string command in commands)
+		{
+			Commands.Do(command);
+		}
+	}
+
+	/// <summary>The text of the active Text named so, or null.</summary>
+	protected static string Shown(string name)
+	{
+		string line = Commands.Show().Find(l => l.StartsWith(name + ": "));
+		return line == null ? null : line.Substring(name.Length + 2);
+	}
+
 	/// <summary>A GameManager alone, with the given stages and no characters.</summary>
 	protected static GameManager NewGameManager(params StageData[] stages)
 	{
