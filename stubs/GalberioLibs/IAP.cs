@@ -1,6 +1,6 @@
 // Stand-in for the GalberioLibs billing plug-in (IAP): there is no store here, so no prices come
 // back and a purchase or restore answers unpaid through failedIAPCallback ("RESTORE" for a
-// restore), each logged. Only a test's own call to SetPaidForTest marks a SKU as paid; then a
+// restore), each logged, on the next frame as a store answers. Only a test's own call to SetPaidForTest marks a SKU as paid; then a
 // purchase of it completes (a consumable is used up by it, a non-consumable stays owned), a
 // restore hands it back, and ConsumeProducts uses up a paid consumable. Not the vendor's code.
 using System;
@@ -54,10 +54,7 @@ namespace GalberioLibs
 				paid.Remove(sku);
 			}
 			Debug.Log("IAP: purchase of " + sku + " paid");
-			if (completeIAPCallback != null)
-			{
-				completeIAPCallback(sku);
-			}
+			Answer(completeIAPCallback, sku);
 		}
 
 		/// <summary>
@@ -85,10 +82,13 @@ namespace GalberioLibs
 				return;
 			}
 			Debug.Log("IAP: restore found " + string.Join(", ", owned) + " owned, " + string.Join(", ", leftover) + " to consume");
-			if (restoreIAPCallback != null)
+			Engine.NextFrame(() =>
 			{
-				restoreIAPCallback(owned.ToArray(), leftover.ToArray());
-			}
+				if (restoreIAPCallback != null)
+				{
+					restoreIAPCallback(owned.ToArray(), leftover.ToArray());
+				}
+			});
 		}
 
 		public void ConsumeProducts(string[] skus)
@@ -99,10 +99,7 @@ namespace GalberioLibs
 				{
 					paid.Remove(sku);
 					Debug.Log("IAP: consumed " + sku);
-					if (completeIAPCallback != null)
-					{
-						completeIAPCallback(sku);
-					}
+					Answer(completeIAPCallback, sku);
 				}
 				else
 				{
@@ -137,10 +134,21 @@ namespace GalberioLibs
 
 		private void Failed(string sku)
 		{
-			if (failedIAPCallback != null)
+			Answer(failedIAPCallback, sku);
+		}
+
+		/// <summary>
+		/// The store answers on a later frame, not inside the call that asked it.
+		/// </summary>
+		private void Answer(Action<string> callback, string sku)
+		{
+			Engine.NextFrame(() =>
 			{
-				failedIAPCallback(sku);
-			}
+				if (callback != null)
+				{
+					callback(sku);
+				}
+			});
 		}
 	}
 }

@@ -3,7 +3,8 @@
 // publishing are states, and each view opens and closes at once (logged). Events, in order:
 //   Authenticate                        -> FinishedAuthentication(user)
 //   ShowPublishView (signed in)         -> ReadyForPublishing(publisher), WillCloseView
-//   Publisher.StartPublishing           -> StartedPublishing;  StopPublishing -> StoppedPublishing
+//   Publisher.StartPublishing           -> StartedPublishing, StartedRecording (a live broadcast
+//                                          records);  StopPublishing -> StoppedPublishing, StoppedRecording
 //   StartRecording -> StartedRecording;  StopRecording -> StoppedRecording
 //   ShowPublishMenu, ShowUploadView, ShowPortalView -> WillCloseView
 // Nothing here pauses a broadcast, so PausedPublishing never fires. Not the vendor's code.
@@ -177,6 +178,14 @@ public class NicoNico
 		if (handler != null)
 		{
 			handler();
+		}
+		if (started)
+		{
+			StartRecording();
+		}
+		else
+		{
+			StopRecording();
 		}
 	}
 

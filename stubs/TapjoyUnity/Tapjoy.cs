@@ -1,7 +1,7 @@
 // Stand-in for the Tapjoy plug-in (TapjoyUnity.Tapjoy, TJPlacement): the offer wall and its
 // virtual currency. No Tapjoy server here: the balance is 0 unless a test sets it with
 // SetCurrencyBalanceForTest; a placement's content request succeeds, its content and the offer
-// wall show and close at once (logged), and each answer comes through the events. Not the
+// wall show and close at once (logged), and each answer comes through the events on the next frame. Not the
 // vendor's code.
 using System;
 using UnityEngine;
@@ -27,11 +27,15 @@ namespace TapjoyUnity
 
 		public static void GetCurrencyBalance()
 		{
+			int answer = balance;
 			Debug.Log("Tapjoy: balance " + balance + " " + CurrencyName);
-			if (OnGetCurrencyBalanceResponse != null)
+			Engine.NextFrame(() =>
 			{
-				OnGetCurrencyBalanceResponse(CurrencyName, balance);
-			}
+				if (OnGetCurrencyBalanceResponse != null)
+				{
+					OnGetCurrencyBalanceResponse(CurrencyName, answer);
+				}
+			});
 		}
 
 		public static void SpendCurrency(int amount)
@@ -42,11 +46,15 @@ namespace TapjoyUnity
 				return;
 			}
 			balance -= amount;
+			int answer = balance;
 			Debug.Log("Tapjoy: spent " + amount + ", balance " + balance + " " + CurrencyName);
-			if (OnSpendCurrencyResponse != null)
+			Engine.NextFrame(() =>
 			{
-				OnSpendCurrencyResponse(CurrencyName, balance);
-			}
+				if (OnSpendCurrencyResponse != null)
+				{
+					OnSpendCurrencyResponse(CurrencyName, answer);
+				}
+			});
 		}
 
 		/// <summary>
@@ -55,10 +63,13 @@ namespace TapjoyUnity
 		public static void ShowOffers()
 		{
 			Debug.Log("Tapjoy: offer wall shown and closed");
-			if (OnViewDidClose != null)
+			Engine.NextFrame(() =>
 			{
-				OnViewDidClose(1);
-			}
+				if (OnViewDidClose != null)
+				{
+					OnViewDidClose(1);
+				}
+			});
 		}
 
 		/// <summary>
@@ -95,18 +106,24 @@ namespace TapjoyUnity
 			if (string.IsNullOrEmpty(placementName))
 			{
 				Debug.Log("Tapjoy: content request failed, the placement has no name");
-				if (OnRequestFailure != null)
+				Engine.NextFrame(() =>
 				{
-					OnRequestFailure(this, "placement has no name");
-				}
+					if (OnRequestFailure != null)
+					{
+						OnRequestFailure(this, "placement has no name");
+					}
+				});
 				return;
 			}
 			isContentReady = true;
 			Debug.Log("Tapjoy: content of placement \"" + placementName + "\" ready");
-			if (OnRequestSuccess != null)
+			Engine.NextFrame(() =>
 			{
-				OnRequestSuccess(this);
-			}
+				if (OnRequestSuccess != null)
+				{
+					OnRequestSuccess(this);
+				}
+			});
 		}
 
 		public void ShowContent()
@@ -118,10 +135,13 @@ namespace TapjoyUnity
 			}
 			isContentReady = false;
 			Debug.Log("Tapjoy: content of placement \"" + placementName + "\" shown and dismissed");
-			if (OnContentDismiss != null)
+			Engine.NextFrame(() =>
 			{
-				OnContentDismiss(this);
-			}
+				if (OnContentDismiss != null)
+				{
+					OnContentDismiss(this);
+				}
+			});
 		}
 	}
 }

@@ -38,6 +38,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static readonly List<Action> nextFrame = new List<Action>();
 		static AsyncOperation pendingScene;
 		static string pendingSceneName;
 
@@ -74,6 +75,7 @@ namespace UnityEngine
 			coroutines.Clear();
 			invokes.Clear();
 			pendingDestroys.Clear();
+			nextFrame.Clear();
 			sceneBuilders.Clear();
 			pendingScene = null;
 			ResourceResolver = null;
@@ -464,11 +466,30 @@ namespace UnityEngine
 
 		// ---- the frame ----
 
+		/// <summary>Runs an answer of a native plug-in at the start of the next frame, as its messages reach Unity.</summary>
+		public static void NextFrame(Action action)
+		{
+			nextFrame.Add(action);
+		}
+
 		/// <summary>Runs one frame of 1/60 s.</summary>
 		public static void Frame()
 		{
 			frameCount++;
 			Time.Advance(FrameTime);
+			Action[] answers = nextFrame.ToArray();
+			nextFrame.Clear();
+			foreach (Action answer in answers)
+			{
+				try
+				{
+					answer();
+				}
+				catch (Exception e)
+				{
+					LogException(e);
+				}
+			}
 			foreach (MonoBehaviour b in Behaviours())
 			{
 				if (!b.started && !b.destroyed)
@@ -579,7 +600,12 @@ namespace UnityEngine
 			GameObject go = obj as GameObject;
 			if (go == null)
 			{
-				DestroyComponent((Component)obj);
+				// An asset (a mesh, a texture) is only marked destroyed.
+				if (obj is Component)
+				{
+					DestroyComponent((Component)obj);
+				}
+				obj.destroyed = true;
 				return;
 			}
 			List<GameObject> tree = new List<GameObject>();

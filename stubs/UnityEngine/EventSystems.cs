@@ -161,6 +161,7 @@ namespace UnityEngine.EventSystems
 		/// <summary>
 		/// Calls functor on each component of target that implements T, skipping disabled
 		/// behaviours; an inactive or missing target gets nothing. Returns whether any was called.
+		/// An exception thrown by a handler is logged, as Unity logs it, and the call goes on.
 		/// </summary>
 		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
 		{
@@ -176,7 +177,15 @@ namespace UnityEngine.EventSystems
 				{
 					continue;
 				}
-				functor(handler, eventData);
+				// As Unity does, an exception in one handler is logged and the others still run.
+				try
+				{
+					functor(handler, eventData);
+				}
+				catch (System.Exception e)
+				{
+					Engine.LogException(e);
+				}
 				handled = true;
 			}
 			return handled;

@@ -164,10 +164,18 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>The device's screen: the environment variable SCREEN_SIZE (WIDTHxHEIGHT, e.g. 2340x1080), else 1920x1080.</summary>
 	public static class Screen
 	{
-		public static int width = 1920;
-		public static int height = 1080;
+		public static int width = Size(0, 1920);
+		public static int height = Size(1, 1080);
+
+		static int Size(int index, int fallback)
+		{
+			string[] size = (Environment.GetEnvironmentVariable("SCREEN_SIZE") ?? string.Empty).Split('x');
+			int value;
+			return size.Length == 2 && int.TryParse(size[index], out value) && value > 0 ? value : fallback;
+		}
 	}
 
 	public static class SystemInfo
