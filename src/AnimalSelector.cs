@@ -216,7 +216,8 @@ public class AnimalSelector : MonoBehaviour, IBeginDragHandler, IEndDragHandler 
 	}
 
 	public void CheckItems() {
-		if(isRefresh) {
+		// Before Start has built the list (a first OnEnable), Start sorts it anyway.
+		if(isRefresh && animalDatas != null) {
 			SortAnimal();
 		}
 		

@@ -484,6 +484,7 @@ public class StageButton : MonoBehaviour, ISelectHandler
         isAction = false;
 
         isSelected = true;      // 선택 갱신
+        selected = true;
         isLock = false;
 
         GameManager.Instance.ChangeStage(stageIndex);   // 스테이지 선택
