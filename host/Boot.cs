@@ -13,7 +13,7 @@ using UnityEngine.UI;
 public static class Boot
 {
 	public static readonly string[] StageNames = { "Forest", "Beach", "Snow" };
-	public static readonly int[] LevelCounts = { 3, 10, 3 };
+	public static readonly int[] LevelCounts = { 20, 20, 20 };
 	public static readonly string[] AnimalNames = { "Shiba", "Poodle", "Husky", "Corgi" };
 
 	public static void Start()
@@ -89,9 +89,7 @@ public static class Boot
 				preview = Prefabs.Preview(i),
 				icon = Make.Sprite("icon_" + AnimalNames[i]),
 				status = i == 0 ? 1 : 0,
-				// The last character is sold in the store, not drawn in the gacha.
-				isNoGacha = i == AnimalNames.Length - 1,
-				iapSKU = i == AnimalNames.Length - 1 ? new SKU { google = "dog_corgi", apple = "dog_corgi" } : null,
+				iapSKU = new SKU { google = "dog_" + AnimalNames[i].ToLower(), apple = "dog_" + AnimalNames[i].ToLower() },
 			});
 		}
 		manager.goldData = new List<BuyGoldData>
@@ -167,8 +165,8 @@ public static class Boot
 		};
 		quests.specialQuest = new List<QuestInfo>
 		{
-			new QuestInfo { id = "300", name = "QUEST_GACHA", description = "QUEST_GACHA_DESC", questType = eQuestType.Gacha, countValue = 1, reward = 200, isDialogResult = true },
-			new QuestInfo { id = "301", name = "QUEST_FLOWER", description = "QUEST_FLOWER_DESC", questType = eQuestType.HiddenFlower, countValue = 1, reward = 200, isDialogResult = true },
+			new QuestInfo { id = "300", name = "QUEST_GACHA", description = "QUEST_GACHA_DESC", subDescription = "QUEST_GACHA_SUB", questType = eQuestType.Gacha, countValue = 1, reward = 200, isDialogResult = true },
+			new QuestInfo { id = "301", name = "QUEST_FLOWER", description = "QUEST_FLOWER_DESC", subDescription = "QUEST_FLOWER_SUB", questType = eQuestType.HiddenFlower, countValue = 1, reward = 200, isDialogResult = true },
 		};
 		return quests;
 	}

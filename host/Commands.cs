@@ -133,10 +133,19 @@ public static class Commands
 		if (go == null)
 		{
 			Console.WriteLine("no active object " + name);
+			return;
 		}
-		else if (!action(go))
+		try
 		{
-			Console.WriteLine(name + " does not take that");
+			if (!action(go))
+			{
+				Console.WriteLine(name + " does not take that");
+			}
+		}
+		catch (Exception e)
+		{
+			// As under Unity, a script's exception is logged and the game goes on.
+			Debug.LogError(e);
 		}
 	}
 }

@@ -104,4 +104,54 @@ public static class Make
 		}
 		return items;
 	}
+
+	/// <summary>A popup that an Animator opens and closes ("..._open"/"..._close" states); returns its panel, hidden until opened.</summary>
+	public static Transform Popup(string name, Transform parent, out Animator animator)
+	{
+		GameObject go = Obj(name, parent);
+		animator = go.AddComponent<Animator>();
+		AnimatorPanel popup = go.AddComponent<AnimatorPanel>();
+		popup.panel = Obj(name + "Panel", go.transform, false);
+		return popup.panel.transform;
+	}
+
+	/// <summary>A Text NAME_State under the image that shows its sprite and whether its control is disabled.</summary>
+	public static Text State(Image image)
+	{
+		Text text = Text(image.name + "_State", image.transform);
+		text.gameObject.AddComponent<StateText>().image = image;
+		return text;
+	}
+}
+
+/// <summary>
+/// Stands for a popup's open and close clips: the panel is shown while the Animator is in an "_open"
+/// state, and hidden at the end of the first frame before that (a panel built active starts as in a scene).
+/// </summary>
+public class AnimatorPanel : MonoBehaviour
+{
+	public GameObject panel;
+	string state = string.Empty;
+
+	void LateUpdate()
+	{
+		string now = GetComponent<Animator>().currentState ?? "closed";
+		if (now != state)
+		{
+			state = now;
+			panel.SetActive(now.EndsWith("_open"));
+		}
+	}
+}
+
+/// <summary>Shows in its Text what only a renderer would: the image's sprite, and "(disabled)" when its control is not interactable.</summary>
+public class StateText : MonoBehaviour
+{
+	public Image image;
+
+	void LateUpdate()
+	{
+		Selectable control = image.GetComponent<Selectable>();
+		GetComponent<Text>().text = (image.sprite != null ? image.sprite.name : "") + (control != null && !control.interactable ? " (disabled)" : "");
+	}
 }
