@@ -94,7 +94,7 @@ public static class GameScene
 		ui.starImage.sprite = ui.starSprites[0];
 		Make.State(ui.starImage);
 		ui.pauseButton = Click("PauseButton", game, ui.ShowPause, "GAME_PAUSE").gameObject;
-		ui.questIconObject = new[] { Label("QuestBadge", game, "GAME_QUEST_BADGE").gameObject };
+		ui.questIconObject = new[] { Make.Label("QuestBadge", game, "GAME_QUEST_BADGE").gameObject };
 		ui.questTextObject = Make.Obj("QuestComplete", game, false);
 		ui.questCompleteText = Make.Text("QuestCompleteText", ui.questTextObject.transform);
 		ui.questCompleteMsg = "GAME_QUEST_COMPLETE";
@@ -102,13 +102,13 @@ public static class GameScene
 		// The pause screen: the resume count and the quests in play.
 		ui.pauseGroup = Make.Obj("PausePanel", c, false);
 		Transform pause = ui.pauseGroup.transform;
-		Label("PauseTitle", pause, "GAME_PAUSED");
+		Make.Label("PauseTitle", pause, "GAME_PAUSED");
 		ui.textCount = Make.Text("PauseCount", pause, "||");
 		Text pauseInfo = Make.Text("PauseStageInfo", pause);
 		ui.pauseFirstSelect = Click("ResumeButton", pause, ui.Resume, "GAME_RESUME", ui.SelectObject);
 		ui.pauseFirstSelect.GetComponent<SelectableUI>().isSelected = true;
 		QuestPauseUI quests = Make.Add<QuestPauseUI>("PauseQuests", pause);
-		quests.questText = Make.Array(4, i => i < 3 ? Make.Text("PauseQuest" + (i + 1), quests.transform) : Label("PauseQuestNone", quests.transform, "GAME_QUEST_NONE"));
+		quests.questText = Make.Array(4, i => i < 3 ? Make.Text("PauseQuest" + (i + 1), quests.transform) : Make.Label("PauseQuestNone", quests.transform, "GAME_QUEST_NONE"));
 		quests.imageCheckMark = Make.Array(3, i => Make.Image("PauseQuest" + (i + 1) + "Mark", quests.questText[i].transform));
 		quests.spriteListMark = Make.Sprite("quest_todo");
 		quests.spriteCheckMark = Make.Sprite("quest_done");
@@ -121,7 +121,7 @@ public static class GameScene
 		// The fail screen: revive with coins or by an ad, a video for coins, remove ads, restart, title, share.
 		ui.failGroup = Make.Obj("FailPanel", c, false);
 		Transform fail = ui.failGroup.transform;
-		Label("FailTitle", fail, "GAME_FAILED");
+		Make.Label("FailTitle", fail, "GAME_FAILED");
 		Text failInfo = Make.Text("FailStageInfo", fail);
 		ui.starTotalCount = Make.Text("FailStars", fail);
 		RawImage failCapture = Make.Add<RawImage>("FailCapture", fail);
@@ -131,12 +131,12 @@ public static class GameScene
 		ui.textRevivePrice = Make.Text("RevivePrice", ui.buttonRevive.transform, "200");
 		ui.reviveADsGroup = Make.Obj("ReviveAdGroup", fail);
 		ui.buttonRevive2 = Click("ReviveAdButton", ui.reviveADsGroup.transform, ui.Revive, "GAME_REVIVE_AD", ui.SelectObject).gameObject;
-		ui.imageReviveADs = Label("ReviveAdIcon", ui.buttonRevive2.transform, "GAME_AD_MARK").gameObject;
+		ui.imageReviveADs = Make.Label("ReviveAdIcon", ui.buttonRevive2.transform, "GAME_AD_MARK").gameObject;
 		Button video = Click("FreeCoinsButton", fail, null, "GAME_FREE_COINS", ui.SelectObject);
 		ADsRewardButton reward = video.gameObject.AddComponent<ADsRewardButton>();
 		video.onClick.AddListener(reward.ShowAds);
 		reward.rewardValue = 20;
-		reward.ErrorDetail = Detail("GAME_ADS_ERROR", null, "GAME_OK");
+		reward.ErrorDetail = Make.Detail("GAME_ADS_ERROR", null, "GAME_OK");
 		ui.buttonADs = video.gameObject;
 		ui.buttonNoADs = Click("NoAdsButton", fail, ui.ShowNoADs, "GAME_NO_ADS", ui.SelectObject).gameObject;
 		ui.failFirstSelect = Click("RestartButton", fail, ui.Restart, "GAME_RESTART", ui.SelectObject);
@@ -146,7 +146,7 @@ public static class GameScene
 		// The clear screen (the stage's last level done): the capture, share, title.
 		ui.clearGroup = Make.Obj("ClearPanel", c, false);
 		Transform clear = ui.clearGroup.transform;
-		Label("ClearTitle", clear, "GAME_CLEAR");
+		Make.Label("ClearTitle", clear, "GAME_CLEAR");
 		Text clearInfo = Make.Text("ClearStageInfo", clear);
 		RawImage clearCapture = Make.Add<RawImage>("ClearCapture", clear);
 		Image clearType = Make.Image("ClearCaptureType", clear);
@@ -161,7 +161,7 @@ public static class GameScene
 		GameObject shareClose = ui.captureClear;
 		Click("SharePreviewClose", ui.captureClear.transform, () => shareClose.SetActive(false), "GAME_CLOSE");
 		GameObject logo = Make.Obj("CaptureLogo", c, false);
-		Label("CaptureLogoText", logo.transform, "GAME_CAPTURE_LOGO");
+		Make.Label("CaptureLogoText", logo.transform, "GAME_CAPTURE_LOGO");
 		ui.captureHide = new[] { coinBar };
 		ui.captureShow = new[] { logo };
 		ui.captureRawImages = new[] { failCapture, clearCapture };
@@ -175,9 +175,9 @@ public static class GameScene
 
 		// Too few coins to revive: the modal question, whose second button opens the gold shop.
 		BuildModal(c);
-		ui.CoinError = Detail("GAME_COIN_ERROR", "GAME_COIN_ERROR_SUB", "GAME_CLOSE", "GAME_SHOP");
+		ui.CoinError = Make.Detail("GAME_COIN_ERROR", "GAME_COIN_ERROR_SUB", "GAME_CLOSE", "GAME_SHOP");
 		Transform shop = Make.Popup("BuyGoldPopup", c, out ui.BuyGoldPopup);
-		Label("BuyGoldTitle", shop, "GAME_SHOP_TITLE");
+		Make.Label("BuyGoldTitle", shop, "GAME_SHOP_TITLE");
 		Button firstGold = null;
 		List<BuyGoldData> packs = GameManager.Instance.goldData;
 		for (int i = 0; i < packs.Count; i++)
@@ -188,7 +188,7 @@ public static class GameScene
 			Button button = gold.gameObject.AddComponent<Button>();
 			button.onClick.AddListener(gold.PurchaseGold);
 			gold.valueText = Make.Text(name + "Value", gold.transform, "+" + packs[i].value);
-			gold.priceText = Label(name + "Price", gold.transform, "GAME_BUY");
+			gold.priceText = Make.Label(name + "Price", gold.transform, "GAME_BUY");
 			firstGold = firstGold ?? button;
 		}
 		Click("BuyGoldClose", shop, ui.HideBuyGold, "GAME_CLOSE");
@@ -196,21 +196,21 @@ public static class GameScene
 
 		// The hidden flower's offer (endless mode: the offer made before the run): double gold by an ad.
 		HiddenStageUI hidden = Make.Add<HiddenStageUI>("HiddenChoice", c, false);
-		Label("HiddenChoiceText", hidden.transform, infinite ? "GAME_DOUBLE_OFFER" : "GAME_HIDDEN_FOUND");
+		Make.Label("HiddenChoiceText", hidden.transform, infinite ? "GAME_DOUBLE_OFFER" : "GAME_HIDDEN_FOUND");
 		Focus(hidden.gameObject, Click("GoldDoubleButton", hidden.transform, hidden.GoldDouble, "GAME_GOLD_DOUBLE"));
 		Click("HiddenCloseButton", hidden.transform, hidden.Close, "GAME_NO_THANKS");
 		ui.HiddenChoice = hidden;
 
 		NoADsUI noAds = Make.Add<NoADsUI>("NoAdsPanel", c, false);
-		Label("NoAdsText", noAds.transform, "GAME_NO_ADS_OFFER");
+		Make.Label("NoAdsText", noAds.transform, "GAME_NO_ADS_OFFER");
 		noAds.textPrice = Make.Text("NoAdsPrice", noAds.transform);
 		Focus(noAds.gameObject, Click("NoAdsBuy", noAds.transform, noAds.NoADs, "GAME_BUY"));
 		Click("NoAdsClose", noAds.transform, noAds.Close, "GAME_CLOSE");
 		ui.noADsUI = noAds;
 
 		EveryplayHUD hud = Make.Add<EveryplayHUD>("RecordHUD", c);
-		hud.recObject = Label("RecMark", hud.transform, "GAME_REC").gameObject;
-		hud.liveObject = Label("LiveMark", hud.transform, "GAME_LIVE").gameObject;
+		hud.recObject = Make.Label("RecMark", hud.transform, "GAME_REC").gameObject;
+		hud.liveObject = Make.Label("LiveMark", hud.transform, "GAME_LIVE").gameObject;
 		return ui;
 	}
 
@@ -218,7 +218,7 @@ public static class GameScene
 	static HiddenAnimalUI BuildHiddenAnimal(Transform parent)
 	{
 		HiddenAnimalUI panel = Make.Add<HiddenAnimalUI>("HiddenAnimalPanel", parent, false);
-		Label("HiddenAnimalTitle", panel.transform, "GAME_ANIMAL_FOUND");
+		Make.Label("HiddenAnimalTitle", panel.transform, "GAME_ANIMAL_FOUND");
 		panel.preview = Make.Obj("HiddenAnimalPreview", panel.transform).GetComponent<RectTransform>();
 		panel.animalName = Make.Text("HiddenAnimalName", panel.transform);
 		Focus(panel.gameObject, Click("GetAnimalButton", panel.transform, panel.GetAnimal, "GAME_GET_ANIMAL"));
@@ -256,30 +256,15 @@ public static class GameScene
 		modal.button4Text = texts[3];
 	}
 
-	static ModalPanelDetails Detail(string question, string subQuestion, params string[] buttons)
-	{
-		EventButtonDetails[] details = Make.Array(4, i => i < buttons.Length ? new EventButtonDetails { buttonTitle = buttons[i] } : null);
-		return new ModalPanelDetails { question = question, subQuestion = subQuestion, button1Details = details[0], button2Details = details[1], button3Details = details[2], button4Details = details[3] };
-	}
-
 	/// <summary>A button with its label NAME_Text showing the localized key; with a highlight, SelectableUI moves it there on a TV.</summary>
 	static Button Click(string name, Transform parent, UnityAction onClick, string key, GameObject highlight = null)
 	{
-		Button button = Make.Button(name, parent, onClick, "");
-		button.GetComponentInChildren<Text>(true).gameObject.AddComponent<Localize>().code = key;
+		Button button = Make.Click(name, parent, onClick, key);
 		if (highlight != null)
 		{
 			button.gameObject.AddComponent<SelectableUI>().selectObject = highlight.GetComponent<RectTransform>();
 		}
 		return button;
-	}
-
-	/// <summary>A Text showing the localized key.</summary>
-	static Text Label(string name, Transform parent, string key)
-	{
-		Text text = Make.Text(name, parent);
-		text.gameObject.AddComponent<Localize>().code = key;
-		return text;
 	}
 
 	/// <summary>On a TV a popup selects its first button when shown and gives the focus back when closed.</summary>

@@ -58,6 +58,32 @@ public static class Make
 		return button;
 	}
 
+	/// <summary>A Text showing a localization key, kept in the current language by a Localize.</summary>
+	public static Text Label(string name, Transform parent, string key)
+	{
+		Text text = Text(name, parent);
+		text.gameObject.AddComponent<Localize>().code = key;
+		return text;
+	}
+
+	/// <summary>A button with its localized label NAME_Text (none when key is null).</summary>
+	public static Button Click(string name, Transform parent, UnityAction onClick, string key)
+	{
+		Button button = Button(name, parent, onClick);
+		if (key != null)
+		{
+			Label(name + "_Text", button.transform, key);
+		}
+		return button;
+	}
+
+	/// <summary>A modal question with one button a title, in order.</summary>
+	public static ModalPanelDetails Detail(string question, string subQuestion, params string[] buttons)
+	{
+		EventButtonDetails[] details = Array(4, i => i < buttons.Length ? new EventButtonDetails { buttonTitle = buttons[i] } : null);
+		return new ModalPanelDetails { question = question, subQuestion = subQuestion, button1Details = details[0], button2Details = details[1], button3Details = details[2], button4Details = details[3] };
+	}
+
 	public static Toggle Toggle(string name, Transform parent, ToggleGroup group = null, bool isOn = false)
 	{
 		Toggle toggle = Add<Toggle>(name, parent);

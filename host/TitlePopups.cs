@@ -29,7 +29,7 @@ public static class TitlePopups
 	/// <summary>The character selector: a carousel of the previews; equip an owned one, buy a locked one.</summary>
 	static void Dogs(Transform root, TitleManager title)
 	{
-		Button open = Click("DogsButton", root, title.ShowDogs, "DOGS_OPEN");
+		Button open = Make.Click("DogsButton", root, title.ShowDogs, "DOGS_OPEN");
 		GameObject popup = Make.Obj("DogsPopup", root, false);
 		ScrollRect scroll = popup.AddComponent<ScrollRect>();
 		scroll.content = (RectTransform)Make.Obj("DogsContent", popup.transform).transform;
@@ -39,11 +39,11 @@ public static class TitlePopups
 		Text name = Make.Text("DogName", popup.transform);
 		selector.nameText = new OutlineText { textUI = name, outline = name.gameObject.AddComponent<Outline>() };
 		selector.animalCountText = Make.Text("DogCount", popup.transform);
-		selector.lockedText = Label("DogLocked", popup.transform, "DOGS_LOCKED");
-		Button equip = Click("DogsEquip", popup.transform, selector.ChangeAnimal, null);
-		selector.buttonIcon = Label("DogsEquip_Text", equip.transform, "DOGS_EQUIP").gameObject;
+		selector.lockedText = Make.Label("DogLocked", popup.transform, "DOGS_LOCKED");
+		Button equip = Make.Click("DogsEquip", popup.transform, selector.ChangeAnimal, null);
+		selector.buttonIcon = Make.Label("DogsEquip_Text", equip.transform, "DOGS_EQUIP").gameObject;
 		selector.costText = Make.Text("DogPrice", equip.transform);
-		Click("DogsClose", popup.transform, title.HideDogs, "POPUP_CLOSE");
+		Make.Click("DogsClose", popup.transform, title.HideDogs, "POPUP_CLOSE");
 		Focus(popup, open, equip);
 		title.DogsPopup = popup;
 	}
@@ -51,7 +51,7 @@ public static class TitlePopups
 	/// <summary>The gacha: a draw for coins shows a random character (new or already owned); equip it or draw again.</summary>
 	static void Gacha(Transform root, TitleManager title)
 	{
-		Button open = Click("GachaButton", root, title.ShowGacha, "GACHA_OPEN");
+		Button open = Make.Click("GachaButton", root, title.ShowGacha, "GACHA_OPEN");
 		Make.Animator(open.gameObject);
 		Image image = open.gameObject.AddComponent<Image>();
 		image.sprite = Make.Sprite("btn_gacha");
@@ -62,19 +62,19 @@ public static class TitlePopups
 		gacha.startClip = Make.Clip("gacha_start", 0.5f);
 		gacha.openClip = Make.Clip("gacha_open", 1f);
 		gacha.closeClip = Make.Clip("gacha_close", 0.5f);
-		Label("GachaPrice", popup.transform, "GACHA_PRICE");
-		gacha.gachaButton = Click("GachaDraw", popup.transform, gacha.StartGacha, "GACHA_DRAW");
-		gacha.backButton = Click("GachaBack", popup.transform, title.HideGacha, "POPUP_CLOSE").gameObject;
+		Make.Label("GachaPrice", popup.transform, "GACHA_PRICE");
+		gacha.gachaButton = Make.Click("GachaDraw", popup.transform, gacha.StartGacha, "GACHA_DRAW");
+		gacha.backButton = Make.Click("GachaBack", popup.transform, title.HideGacha, "POPUP_CLOSE").gameObject;
 		Transform result = Make.Obj("GachaResult", popup.transform, false).transform;
 		gacha.preview = result;
 		gacha.animalName = Make.Text("GachaAnimalName", result);
-		gacha.SuccessEffect = Label("GachaNew", result, "GACHA_NEW").gameObject;
-		gacha.FailedEffect = Label("GachaOwned", result, "GACHA_OWNED").gameObject;
+		gacha.SuccessEffect = Make.Label("GachaNew", result, "GACHA_NEW").gameObject;
+		gacha.FailedEffect = Make.Label("GachaOwned", result, "GACHA_OWNED").gameObject;
 		gacha.SuccessEffect.SetActive(false);
 		gacha.FailedEffect.SetActive(false);
-		gacha.selectButton = Click("GachaSelect", result, gacha.SelectAnimal, "GACHA_SELECT");
+		gacha.selectButton = Make.Click("GachaSelect", result, gacha.SelectAnimal, "GACHA_SELECT");
 		gacha.selectButton.onClick.AddListener(title.HideGacha);
-		gacha.oneMoreButton = Click("GachaOneMore", result, gacha.OneMore, "GACHA_ONE_MORE");
+		gacha.oneMoreButton = Make.Click("GachaOneMore", result, gacha.OneMore, "GACHA_ONE_MORE");
 		Focus(popup, open, null, root.Find("DogsButton").GetComponent<Button>());
 		title.gachaButton = open;
 		title.gachaUI = gacha;
@@ -84,10 +84,10 @@ public static class TitlePopups
 	/// <summary>The gold shop: one button per gold pack, remove ads (a confirm popup), restore purchases.</summary>
 	static void Shop(Transform root, TitleManager title)
 	{
-		Button open = Click("ShopButton", root, title.ShowBuyGold, "SHOP_OPEN");
+		Button open = Make.Click("ShopButton", root, title.ShowBuyGold, "SHOP_OPEN");
 		Animator animator;
 		GameObject panel = Make.Popup("BuyGoldPopup", root, out animator).gameObject;
-		Label("BuyGoldTitle", panel.transform, "SHOP_TITLE");
+		Make.Label("BuyGoldTitle", panel.transform, "SHOP_TITLE");
 		Button first = null;
 		List<BuyGoldData> packs = GameManager.Instance.goldData;
 		for (int i = 0; i < packs.Count; i++)
@@ -97,19 +97,19 @@ public static class TitlePopups
 			gold.index = i;
 			Button button = gold.gameObject.AddComponent<Button>();
 			button.onClick.AddListener(gold.PurchaseGold);
-			Label(name + "Name", gold.transform, packs[i].name);
+			Make.Label(name + "Name", gold.transform, packs[i].name);
 			gold.valueText = Make.Text(name + "Value", gold.transform, "+" + packs[i].value);
-			gold.priceText = Label(name + "Price", gold.transform, "SHOP_BUY");
+			gold.priceText = Make.Label(name + "Price", gold.transform, "SHOP_BUY");
 			first = first ?? button;
 		}
 		NoADsUI noAds = Make.Add<NoADsUI>("NoAdsPopup", panel.transform, false);
-		Button noAdsOpen = Click("NoAdsButton", panel.transform, () => noAds.Show(null), "SHOP_NO_ADS");
-		Label("NoAdsText", noAds.transform, "NO_ADS_TEXT");
+		Button noAdsOpen = Make.Click("NoAdsButton", panel.transform, () => noAds.Show(null), "SHOP_NO_ADS");
+		Make.Label("NoAdsText", noAds.transform, "NO_ADS_TEXT");
 		noAds.textPrice = Make.Text("NoAdsPrice", noAds.transform);
-		Focus(noAds.gameObject, noAdsOpen, Click("NoAdsBuy", noAds.transform, noAds.NoADs, "NO_ADS_BUY"));
-		Click("NoAdsClose", noAds.transform, noAds.Close, "POPUP_CLOSE");
-		Click("RestoreButton", panel.transform, title.RestoreAnimal, "SHOP_RESTORE");
-		Click("BuyGoldClose", panel.transform, title.HideBuyGold, "POPUP_CLOSE");
+		Focus(noAds.gameObject, noAdsOpen, Make.Click("NoAdsBuy", noAds.transform, noAds.NoADs, "NO_ADS_BUY"));
+		Make.Click("NoAdsClose", noAds.transform, noAds.Close, "POPUP_CLOSE");
+		Make.Click("RestoreButton", panel.transform, title.RestoreAnimal, "SHOP_RESTORE");
+		Make.Click("BuyGoldClose", panel.transform, title.HideBuyGold, "POPUP_CLOSE");
 		Focus(panel, open, first);
 		title.BuyGoldPopup = animator;
 	}
@@ -119,13 +119,13 @@ public static class TitlePopups
 	{
 		GameObject serial = Make.Obj("SerialCode", root);
 		GameObject popup = Make.Obj("CouponPopup", serial.transform, false);
-		Button open = Click("CouponButton", serial.transform, () => popup.SetActive(true), "COUPON_OPEN");
+		Button open = Make.Click("CouponButton", serial.transform, () => popup.SetActive(true), "COUPON_OPEN");
 		CouponUI coupon = popup.AddComponent<CouponUI>();
-		Label("CouponTitle", popup.transform, "COUPON_TITLE");
+		Make.Label("CouponTitle", popup.transform, "COUPON_TITLE");
 		coupon.inputField = Make.Add<InputField>("CouponInput", popup.transform);
 		coupon.inputField.textComponent = Make.Text("CouponInputText", coupon.inputField.transform);
 		coupon.inputField.onEndEdit.AddListener(coupon.InputCoupon);
-		Button close = Click("CouponClose", popup.transform, () => popup.SetActive(false), "POPUP_CLOSE");
+		Button close = Make.Click("CouponClose", popup.transform, () => popup.SetActive(false), "POPUP_CLOSE");
 		Focus(popup, open, coupon.inputField);
 
 		CouponResultUI result = Make.Add<CouponResultUI>("CouponResult", popup.transform, false);
@@ -143,7 +143,7 @@ public static class TitlePopups
 			Make.State(icon);
 			return new CouponItemUI { group = group, icon = icon, count = Make.Text(name + "Count", group.transform) };
 		});
-		Focus(result.gameObject, null, Click("CouponOK", result.transform, result.Submit, "POPUP_OK"), close);
+		Focus(result.gameObject, null, Make.Click("CouponOK", result.transform, result.Submit, "POPUP_OK"), close);
 		coupon.coupons = new List<CouponInfo>
 		{
 			new CouponInfo { serial = "WELCOME500", items = new List<CouponItemInfo> { new CouponItemInfo { rewardItem = ItemType.Coin, rewardValue = 500 } } },
@@ -169,9 +169,9 @@ public static class TitlePopups
 		quests.animator = animator;
 		quests.openAnimation = "quest_open";
 		quests.closeAnimation = "quest_close";
-		Label("QuestTitle", panel.transform, "QUEST_TITLE");
+		Make.Label("QuestTitle", panel.transform, "QUEST_TITLE");
 
-		Button open = Click("QuestButton", root, quests.OpenList, "QUEST_OPEN");
+		Button open = Make.Click("QuestButton", root, quests.OpenList, "QUEST_OPEN");
 		quests.questButton = open;
 		quests.questCloseNavigation = Navigation.defaultNavigation;
 		quests.completeObject = Make.Image("QuestBadge", open.transform).gameObject;
@@ -182,8 +182,8 @@ public static class TitlePopups
 
 		QuestDialogUI dialog = Make.Add<QuestDialogUI>("QuestDialog", panel.transform, false);
 		dialog.description = Make.Text("QuestDialogText", dialog.transform);
-		Focus(dialog.gameObject, null, Click("QuestDialogOK", dialog.transform, dialog.GetReward, "QUEST_GET"), open);
-		Click("QuestDialogClose", dialog.transform, dialog.Close, "POPUP_CLOSE");
+		Focus(dialog.gameObject, null, Make.Click("QuestDialogOK", dialog.transform, dialog.GetReward, "QUEST_GET"), open);
+		Make.Click("QuestDialogClose", dialog.transform, dialog.Close, "POPUP_CLOSE");
 		quests.questDialogUI = dialog;
 
 		quests.rewardButtons = Make.Array<Selectable>(3, i =>
@@ -194,17 +194,17 @@ public static class TitlePopups
 			quest.questIndex = i;
 			quest.questDialog = dialog;
 			quest.description = Make.Text(name + "Text", quest.transform);
-			quest.rewardButton = Click(name + "Reward", quest.transform, quest.GetReward, null);
+			quest.rewardButton = Make.Click(name + "Reward", quest.transform, quest.GetReward, null);
 			quest.rewardText = new ColorTintTextWithImage
 			{
 				textUI = Make.Text(name + "Coins", quest.rewardButton.transform),
 				imageUI = Make.Image(name + "CoinIcon", quest.rewardButton.transform),
 			};
-			quest.completeObjet = Label(name + "Complete", quest.transform, "QUEST_COMPLETE").gameObject;
-			quest.rewardedObject = Label(name + "Done", quest.transform, "QUEST_DONE").gameObject;
+			quest.completeObjet = Make.Label(name + "Complete", quest.transform, "QUEST_COMPLETE").gameObject;
+			quest.rewardedObject = Make.Label(name + "Done", quest.transform, "QUEST_DONE").gameObject;
 			return quest.rewardButton;
 		});
-		Click("QuestClose", panel.transform, quests.OpenList, "POPUP_CLOSE");
+		Make.Click("QuestClose", panel.transform, quests.OpenList, "POPUP_CLOSE");
 		title.questListUI = quests;
 	}
 
@@ -215,7 +215,7 @@ public static class TitlePopups
 	static void FreeGift(Transform root, TitleManager title)
 	{
 		CoinCollectUI collect = Make.Add<CoinCollectUI>("CoinCollect", root, false);
-		Label("CoinCollectTitle", collect.transform, "COLLECT_TITLE");
+		Make.Label("CoinCollectTitle", collect.transform, "COLLECT_TITLE");
 		RectTransform area = (RectTransform)Make.Obj("CoinArea", collect.transform).transform;
 		area.sizeDelta = new Vector2(380f, 190f);
 		collect.coins = area;
@@ -231,13 +231,13 @@ public static class TitlePopups
 			Make.Text("Coin" + (i + 1) + "Value", coin.transform, "+" + coin.coinValue);
 			return coin;
 		});
-		Click("CoinCollectAll", collect.transform, collect.CollectALL, "COLLECT_ALL");
+		Make.Click("CoinCollectAll", collect.transform, collect.CollectALL, "COLLECT_ALL");
 
 		TimeRefreshUI refresh = Make.Add<TimeRefreshUI>("TimeRefresh", root, false);
 		refresh.contentText = Make.Text("TimeRefreshText", refresh.transform);
 		refresh.content = "HIDDEN_STAGE_OFFER";
-		Button yes = Click("TimeRefreshYes", refresh.transform, () => refresh.Close(true), "HIDDEN_STAGE_GO");
-		Click("TimeRefreshNo", refresh.transform, () => refresh.Close(false), "HIDDEN_STAGE_LATER");
+		Button yes = Make.Click("TimeRefreshYes", refresh.transform, () => refresh.Close(true), "HIDDEN_STAGE_GO");
+		Make.Click("TimeRefreshNo", refresh.transform, () => refresh.Close(false), "HIDDEN_STAGE_LATER");
 
 		FreeGiftButton gift = Make.Add<FreeGiftButton>("FreeGiftButton", root);
 		Button giftButton = gift.gameObject.AddComponent<Button>();
@@ -278,29 +278,29 @@ public static class TitlePopups
 		hud.liveObject.SetActive(false);
 
 		EveryplayMenuUI menu = Make.Add<EveryplayMenuUI>("RecordMenu", root, false);
-		Button open = Click("RecordButton", root, title.ShowEveryplay, "REC_OPEN");
-		Label("RecordTitle", menu.transform, "REC_TITLE");
-		Button publish = Click("NicoPublish", menu.transform, menu.ShowPublishMenu, null);
+		Button open = Make.Click("RecordButton", root, title.ShowEveryplay, "REC_OPEN");
+		Make.Label("RecordTitle", menu.transform, "REC_TITLE");
+		Button publish = Make.Click("NicoPublish", menu.transform, menu.ShowPublishMenu, null);
 		menu.publishImage = publish.gameObject.AddComponent<Image>();
 		menu.publishStart = Make.Sprite("rec_start");
 		menu.publishStop = Make.Sprite("rec_stop");
 		menu.publishText = Make.Text("NicoPublish_Text", publish.transform);
 		menu.createPublish = "NICO_CREATE_LIVE";
 		menu.publishMenu = "NICO_LIVE_MENU";
-		menu.recButton = Click("NicoRec", menu.transform, menu.Recoding, "NICO_REC").gameObject;
-		menu.uploadButton = Click("NicoUpload", menu.transform, menu.UploadVideo, "NICO_UPLOAD").gameObject;
-		menu.portalButton = Click("NicoPortal", menu.transform, menu.ShowPortal, "NICO_PORTAL").gameObject;
+		menu.recButton = Make.Click("NicoRec", menu.transform, menu.Recoding, "NICO_REC").gameObject;
+		menu.uploadButton = Make.Click("NicoUpload", menu.transform, menu.UploadVideo, "NICO_UPLOAD").gameObject;
+		menu.portalButton = Make.Click("NicoPortal", menu.transform, menu.ShowPortal, "NICO_PORTAL").gameObject;
 		menu.autoRecordToggle = Make.Toggle("NicoAutoRecord", menu.transform);
 		menu.autoRecordToggle.onValueChanged.AddListener(menu.AutoRecord);
-		Label("NicoAutoRecordText", menu.autoRecordToggle.transform, "NICO_AUTO_REC");
-		Click("NicoLogout", menu.transform, menu.Authenticate, "NICO_LOGOUT");
-		Click("NicoClose", menu.transform, menu.Close, "POPUP_CLOSE");
+		Make.Label("NicoAutoRecordText", menu.autoRecordToggle.transform, "NICO_AUTO_REC");
+		Make.Click("NicoLogout", menu.transform, menu.Authenticate, "NICO_LOGOUT");
+		Make.Click("NicoClose", menu.transform, menu.Close, "POPUP_CLOSE");
 		menu.loginPopup = Make.Obj("NicoLogin", menu.transform, false);
-		Label("NicoLoginText", menu.loginPopup.transform, "NICO_LOGIN_TEXT");
-		Button login = Click("NicoLoginButton", menu.loginPopup.transform, menu.Authenticate, "NICO_LOGIN");
+		Make.Label("NicoLoginText", menu.loginPopup.transform, "NICO_LOGIN_TEXT");
+		Button login = Make.Click("NicoLoginButton", menu.loginPopup.transform, menu.Authenticate, "NICO_LOGIN");
 		login.onClick.AddListener(publish.Select);
 		login.gameObject.AddComponent<SelectableUI>().isSelected = true;
-		Click("NicoLoginClose", menu.loginPopup.transform, menu.Close, "POPUP_CLOSE");
+		Make.Click("NicoLoginClose", menu.loginPopup.transform, menu.Close, "POPUP_CLOSE");
 		Focus(menu.gameObject, open, publish);
 		title.everyplayUI = menu;
 	}
@@ -308,7 +308,7 @@ public static class TitlePopups
 	/// <summary>The offerwall (Tapjoy points become coins through the modal panel) and the rewarded video.</summary>
 	static void Offers(Transform root, TitleManager title)
 	{
-		title.freeButton = Click("OfferwallButton", root, title.ShowFreeGold, "OFFERWALL_OPEN");
+		title.freeButton = Make.Click("OfferwallButton", root, title.ShowFreeGold, "OFFERWALL_OPEN");
 		title.TapjoyDetail = new ModalPanelDetails
 		{
 			question = "OFFERWALL_TITLE",
@@ -318,7 +318,7 @@ public static class TitlePopups
 
 		ADsRewardButton ads = Make.Add<ADsRewardButton>("AdsRewardButton", root);
 		ads.gameObject.AddComponent<Button>().onClick.AddListener(ads.ShowAds);
-		Label("AdsRewardButton_Text", ads.transform, "ADS_REWARD");
+		Make.Label("AdsRewardButton_Text", ads.transform, "ADS_REWARD");
 		ads.rewardValue = 20;
 		ads.ErrorDetail = new ModalPanelDetails
 		{
@@ -337,30 +337,9 @@ public static class TitlePopups
 		web.referenceResolution = new Vector2(1280f, 720f);
 		web.matchWidthOrHeight = 0.5f;
 		web.webViewMargin = new WebviewMargin { left = 40, top = 120, right = 40, bottom = 120 };
-		Label("WebTitle", web.transform, "WEB_TITLE");
-		Button open = Click("WebButton", root, web.ShowWebView, "WEB_OPEN");
-		Focus(web.gameObject, open, Click("WebClose", web.transform, web.HideWebView, "POPUP_CLOSE"));
-	}
-
-	/// <summary>A Text showing a localization key, kept in the current language by a Localize.</summary>
-	static Text Label(string name, Transform parent, string key)
-	{
-		Text text = Make.Text(name, parent, Localization.Instance.Get(key));
-		Localize localize = text.gameObject.AddComponent<Localize>();
-		localize.target = text;
-		localize.code = key;
-		return text;
-	}
-
-	/// <summary>A button with its localized label NAME_Text (none when key is null).</summary>
-	static Button Click(string name, Transform parent, UnityAction onClick, string key)
-	{
-		Button button = Make.Button(name, parent, onClick);
-		if (key != null)
-		{
-			Label(name + "_Text", button.transform, key);
-		}
-		return button;
+		Make.Label("WebTitle", web.transform, "WEB_TITLE");
+		Button open = Make.Click("WebButton", root, web.ShowWebView, "WEB_OPEN");
+		Focus(web.gameObject, open, Make.Click("WebClose", web.transform, web.HideWebView, "POPUP_CLOSE"));
 	}
 
 	/// <summary>TV remote: the popup selects first when shown, and gives the focus back to back (else fallback) when hidden.</summary>

@@ -22,23 +22,23 @@ public static class TitleScene
 
 		// The menu.
 		title.textCoins = new[] { Make.Text("TitleCoins", r) };
-		title.playButton = Click("PlayButton", r, title.PlayGame, "TITLE_PLAY");
+		title.playButton = Make.Click("PlayButton", r, title.PlayGame, "TITLE_PLAY");
 		title.playButtonImage = Picture(title.playButton, "play");
 		title.playButtonSprite = title.playButtonImage.sprite;
 		title.unlockButtonSprite = Make.Sprite("unlock");
 		title.firstSelected = title.playButton;
-		Click("InfiniteButton", r, title.PlayInfinite, "TITLE_INFINITE");
-		title.TestButton = Click("TestButton", r, title.ShowTest, "TITLE_TEST").gameObject;
+		Make.Click("InfiniteButton", r, title.PlayInfinite, "TITLE_INFINITE");
+		title.TestButton = Make.Click("TestButton", r, title.ShowTest, "TITLE_TEST").gameObject;
 		Toggle menu = Make.Toggle("MenuToggle", r);
 		menu.onValueChanged.AddListener(title.ButtonOpen);
 		Transform buttons = Make.Obj("MenuButtons", r).transform;
 		title.animatorButtons = Make.Animator(buttons.gameObject);
-		Click("SettingButton", buttons, title.ShowSetting, "TITLE_SETTING");
-		title.boardButton = Picture(Click("BoardButton", buttons, title.ShowLeaderboard, "TITLE_BOARD"), null);
+		Make.Click("SettingButton", buttons, title.ShowSetting, "TITLE_SETTING");
+		title.boardButton = Picture(Make.Click("BoardButton", buttons, title.ShowLeaderboard, "TITLE_BOARD"), null);
 		title.boardSprites = new[] { Make.Sprite("board_gamecenter"), Make.Sprite("board_googleplay") };
-		title.achieveButton = Picture(Click("AchieveButton", buttons, title.ShowAchievement, "TITLE_ACHIEVE"), null);
+		title.achieveButton = Picture(Make.Click("AchieveButton", buttons, title.ShowAchievement, "TITLE_ACHIEVE"), null);
 		title.achieveSprites = new[] { Make.Sprite("achieve_gamecenter"), Make.Sprite("achieve_googleplay") };
-		title.moreButton = Picture(Click("MoreButton", buttons, title.CompanyAPPs, "TITLE_MORE"), null);
+		title.moreButton = Picture(Make.Click("MoreButton", buttons, title.CompanyAPPs, "TITLE_MORE"), null);
 		title.moreSprites = new[] { Make.Sprite("more_appstore"), Make.Sprite("more_googleplay") };
 		title.copyImage = new[] { Make.Image("CopyrightIOS", r).gameObject, Make.Image("CopyrightAndroid", r).gameObject };
 		// The TV highlight: shown by TitleManager on a TV, it names the selected control.
@@ -53,7 +53,7 @@ public static class TitleScene
 		Transform s = Make.Popup("SettingPopup", r, out title.SettingPopup);
 		s.gameObject.AddComponent<PopupSelect>();
 		s.gameObject.SetActive(true);
-		Label("SettingTitle", s, "SETTING_TITLE");
+		Make.Label("SettingTitle", s, "SETTING_TITLE");
 		Image image;
 		SoundButton sound = Switch<SoundButton>("SettingSound", s, "SETTING_SOUND", out image);
 		sound.targetImage = image;
@@ -77,16 +77,16 @@ public static class TitleScene
 		loginButton.onClick.AddListener(login.ToggleUI);
 		GameObject gameCenter = Make.Obj("SettingGameCenter", s);
 		gameCenter.AddComponent<GameCenterButton>().animator = Make.Animator(gameCenter);
-		title.LanguageImage = Picture(Click("SettingLanguage", s, title.ShowLocalize, "SETTING_LANGUAGE"), null);
+		title.LanguageImage = Picture(Make.Click("SettingLanguage", s, title.ShowLocalize, "SETTING_LANGUAGE"), null);
 		title.localizeSprite = new[]
 		{
 			new LocalizeImage { languageCode = "en", sprite = Make.Sprite("language_en") },
 			new LocalizeImage { languageCode = "ja", sprite = Make.Sprite("language_ja") },
 		};
-		Click("SettingCredit", s, title.ShowCredit, "SETTING_CREDIT");
-		title.saveButton = Click("SettingSave", s, title.ShowSaveSelect, "SETTING_SAVE");
-		title.loadButton = Click("SettingLoad", s, title.ShowLoadSelect, "SETTING_LOAD");
-		Click("SettingClose", s, title.HideSetting, "CLOSE");
+		Make.Click("SettingCredit", s, title.ShowCredit, "SETTING_CREDIT");
+		title.saveButton = Make.Click("SettingSave", s, title.ShowSaveSelect, "SETTING_SAVE");
+		title.loadButton = Make.Click("SettingLoad", s, title.ShowLoadSelect, "SETTING_LOAD");
+		Make.Click("SettingClose", s, title.HideSetting, "CLOSE");
 		title.platformObjects = new[]
 		{
 			new PlatformObject { target = loginButton.gameObject, iOS = false },
@@ -105,24 +105,24 @@ public static class TitleScene
 			language.buttonImage = Picture(button, null);
 			button.onClick.AddListener(language.ChangeLocalize);
 		}
-		Click("LocalizeClose", l, title.HideLocalize, "CLOSE");
+		Make.Click("LocalizeClose", l, title.HideLocalize, "CLOSE");
 
 		Transform c = Make.Popup("CreditPopup", r, out title.CreditPopup);
 		c.gameObject.AddComponent<PopupSelect>();
 		c.gameObject.SetActive(true);
-		title.creditText = new[] { Label("CreditIOS", c, "CREDIT_IOS").gameObject, Label("CreditAndroid", c, "CREDIT_ANDROID").gameObject };
-		Click("CreditClose", c, title.HideCredit, "CLOSE");
+		title.creditText = new[] { Make.Label("CreditIOS", c, "CREDIT_IOS").gameObject, Make.Label("CreditAndroid", c, "CREDIT_ANDROID").gameObject };
+		Make.Click("CreditClose", c, title.HideCredit, "CLOSE");
 
 		// The first-run tutorial and the notice of a stage opened by a clear.
 		title.tutorialUI = Make.Add<TutorialUI>("TutorialUI", r, false);
 		title.tutorialUI.gameObject.AddComponent<PopupSelect>();
-		Label("TutorialText", title.tutorialUI.transform, "TUTORIAL_TEXT");
-		Focus(Click("TutorialClose", title.tutorialUI.transform, title.tutorialUI.Close, "OK"));
+		Make.Label("TutorialText", title.tutorialUI.transform, "TUTORIAL_TEXT");
+		Focus(Make.Click("TutorialClose", title.tutorialUI.transform, title.tutorialUI.Close, "OK"));
 		title.openStageUI = Make.Add<OpenStageUI>("OpenStageUI", r, false);
 		title.openStageUI.gameObject.AddComponent<PopupSelect>();
 		title.openStageUI.textDescription = Make.Text("OpenStageText", title.openStageUI.transform);
 		title.openStageUI.descriptions = new[] { "OPEN_STAGE" };
-		Focus(Click("OpenStageClose", title.openStageUI.transform, title.openStageUI.Close, "OK"));
+		Focus(Make.Click("OpenStageClose", title.openStageUI.transform, title.openStageUI.Close, "OK"));
 
 		// The modal panel and its questions, and the quit dialog (Escape).
 		ModalPanel modal = Make.Add<ModalPanel>("ModalPanel", r);
@@ -141,15 +141,15 @@ public static class TitleScene
 		modal.button2Text = choices[1].GetComponentInChildren<Text>(true);
 		modal.button3Text = choices[2].GetComponentInChildren<Text>(true);
 		modal.button4Text = choices[3].GetComponentInChildren<Text>(true);
-		title.ReviewDetail = Detail("REVIEW_QUESTION", "REVIEW_REWARD", "REVIEW_RATE", "REVIEW_LATER", "REVIEW_NEVER");
-		title.SaveDetail = Detail("SAVE_QUESTION", "SAVE_WARNING", "CANCEL", "SAVE_YES");
-		title.QuitDetail = Detail("QUIT_QUESTION", null, "QUIT_YES", "CANCEL");
+		title.ReviewDetail = Make.Detail("REVIEW_QUESTION", "REVIEW_REWARD", "REVIEW_RATE", "REVIEW_LATER", "REVIEW_NEVER");
+		title.SaveDetail = Make.Detail("SAVE_QUESTION", "SAVE_WARNING", "CANCEL", "SAVE_YES");
+		title.QuitDetail = Make.Detail("QUIT_QUESTION", null, "QUIT_YES", "CANCEL");
 		QuitUI quit = Make.Add<QuitUI>("QuitUI", r);
 		quit.quitPopup = Make.Obj("QuitPopup", quit.transform, false);
 		quit.quitPopup.AddComponent<PopupSelect>();
-		Label("QuitQuestion", quit.quitPopup.transform, "QUIT_QUESTION");
-		Click("QuitYes", quit.quitPopup.transform, quit.Quit, "QUIT_YES");
-		Focus(Click("QuitNo", quit.quitPopup.transform, quit.Cancel, "CANCEL"));
+		Make.Label("QuitQuestion", quit.quitPopup.transform, "QUIT_QUESTION");
+		Make.Click("QuitYes", quit.quitPopup.transform, quit.Quit, "QUIT_YES");
+		Focus(Make.Click("QuitNo", quit.quitPopup.transform, quit.Cancel, "CANCEL"));
 
 		TitlePopups.Build(r, title);
 		root.SetActive(true);
@@ -205,8 +205,8 @@ public static class TitleScene
 		button.nonclearAnimation = Make.Add<Animation>("StageNotClear", t, false);
 		button.nonclearAnimation.clip = Make.Clip("stage_not_clear", 1f);
 		button.FlowerPopup = Make.Animator(Make.Obj("StageFlowerPopup", t));
-		button.LockCover = Label("StageLocked", t, "STAGE_LOCKED").gameObject;
-		button.HiddenStage = Label("StageHidden", t, "STAGE_HIDDEN").gameObject;
+		button.LockCover = Make.Label("StageLocked", t, "STAGE_LOCKED").gameObject;
+		button.HiddenStage = Make.Label("StageHidden", t, "STAGE_HIDDEN").gameObject;
 		button.LockIcon = Make.Image("StageLockIcon", t);
 		Make.Animator(button.LockIcon.gameObject);
 		button.LockedIcon = Make.Sprite("lock");
@@ -227,7 +227,7 @@ public static class TitleScene
 		map.lockNormalMsg = Make.Text("MapLockMessage", map.coverNormalImage.transform);
 		map.normalMsg = "MAP_LOCKED";
 		map.coverHardImage = Make.Image("MapHardCover", m);
-		Label("MapHardMessage", map.coverHardImage.transform, "MAP_HARD");
+		Make.Label("MapHardMessage", map.coverHardImage.transform, "MAP_HARD");
 		map.levelToggleGroup = Make.Add<ToggleGroup>("MapLevels", m);
 		map.levelButtons = new List<StageLevelItemUI>();
 		for (int i = 1; i <= Boot.LevelCounts.Max(); i++)
@@ -241,7 +241,7 @@ public static class TitleScene
 			item.levelText = Make.Text(name + "Number", toggle.transform);
 			item.testStarCount = Make.Text(name + "Stars", toggle.transform);
 			item.starImage = Make.Image(name + "StarImage", toggle.transform);
-			item.flowerIcon = Label(name + "Flower", toggle.transform, "MAP_FLOWER").gameObject;
+			item.flowerIcon = Make.Label(name + "Flower", toggle.transform, "MAP_FLOWER").gameObject;
 			item.selectCover = Make.Obj(name + "Cover", toggle.transform);
 			item.normalButtonSprite = Make.Sprite("level");
 			item.clearButtonSprite = Make.Sprite("level_clear");
@@ -250,32 +250,16 @@ public static class TitleScene
 			item.starCountSprites = Make.Array(4, n => Make.Sprite("stars_" + n));
 			map.levelButtons.Add(item);
 		}
-		map.playButton = Click("MapPlay", m, map.PlayGame, "MAP_PLAY");
-		map.rewardButton = Click("MapReward", m, map.GetReward, "MAP_REWARD");
+		map.playButton = Make.Click("MapPlay", m, map.PlayGame, "MAP_PLAY");
+		map.rewardButton = Make.Click("MapReward", m, map.GetReward, "MAP_REWARD");
 		Picture(map.rewardButton, null);
 		map.rewardInfo = Make.Add<RewardInfoUI>("MapRewardInfo", m);
 		map.rewardInfo.rewardIcon = Make.Image("MapRewardIcon", map.rewardInfo.transform);
 		map.rewardInfo.rewardValue = Make.Text("MapRewardValue", map.rewardInfo.transform);
-		Click("MapPrev", m, map.PrevStage, "MAP_PREV");
-		Click("MapNext", m, map.NextStage, "MAP_NEXT");
-		Click("MapClose", m, map.Close, "CLOSE");
+		Make.Click("MapPrev", m, map.PrevStage, "MAP_PREV");
+		Make.Click("MapNext", m, map.NextStage, "MAP_NEXT");
+		Make.Click("MapClose", m, map.Close, "CLOSE");
 		return map;
-	}
-
-	/// <summary>A button with its label NAME_Text showing the localized key.</summary>
-	static Button Click(string name, Transform parent, UnityAction onClick, string key)
-	{
-		Button button = Make.Button(name, parent, onClick, "");
-		button.GetComponentInChildren<Text>(true).gameObject.AddComponent<Localize>().code = key;
-		return button;
-	}
-
-	/// <summary>A Text showing the localized key.</summary>
-	static Text Label(string name, Transform parent, string key)
-	{
-		Text text = Make.Text(name, parent);
-		text.gameObject.AddComponent<Localize>().code = key;
-		return text;
 	}
 
 	/// <summary>An Image on the control, with the named sprite, shown by NAME_State when it is a sprite that changes.</summary>
@@ -290,7 +274,7 @@ public static class TitleScene
 	/// <summary>A settings button whose sprite shows the setting (NAME_State).</summary>
 	static T Switch<T>(string name, Transform parent, string key, out Image image) where T : MonoBehaviour
 	{
-		Button button = Click(name, parent, null, key);
+		Button button = Make.Click(name, parent, null, key);
 		image = Picture(button, null);
 		return button.gameObject.AddComponent<T>();
 	}
@@ -299,12 +283,6 @@ public static class TitleScene
 	static void Focus(Button button)
 	{
 		button.gameObject.AddComponent<SelectableUI>().isSelected = true;
-	}
-
-	static ModalPanelDetails Detail(string question, string subQuestion, params string[] buttons)
-	{
-		EventButtonDetails[] details = Make.Array(4, i => i < buttons.Length ? new EventButtonDetails { buttonTitle = buttons[i] } : null);
-		return new ModalPanelDetails { question = question, subQuestion = subQuestion, button1Details = details[0], button2Details = details[1], button3Details = details[2], button4Details = details[3] };
 	}
 }
 
