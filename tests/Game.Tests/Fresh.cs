@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -14,13 +17,41 @@ public abstract class Fresh
 	{
 		SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", SaveFolder);
-		Engine.Reset();
+		Relaunch();
 	}
 
-	/// <summary>Starts the program again on the same saved data.</summary>
-	protected void Relaunch()
+	static List<KeyValuePair<FieldInfo, object>> startStatics;
+
+	/// <summary>Starts the program again on the same saved data, as a new process would: no objects, and the static fields of the game and the stand-ins as they were at start.</summary>
+	protected static void Relaunch()
 	{
+		if (startStatics == null)
+		{
+			startStatics = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (Assembly assembly in new[] { typeof(GameManager).Assembly, typeof(Engine).Assembly })
+			{
+				foreach (Type type in assembly.GetTypes())
+				{
+					if (type.ContainsGenericParameters)
+					{
+						continue;
+					}
+					RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+					foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (!field.IsInitOnly && !field.IsLiteral)
+						{
+							startStatics.Add(new KeyValuePair<FieldInfo, object>(field, field.GetValue(null)));
+						}
+					}
+				}
+			}
+		}
 		Engine.Reset();
+		foreach (KeyValuePair<FieldInfo, object> start in startStatics)
+		{
+			start.Key.SetValue(null, start.Value);
+		}
 	}
 
 	/// <summary>Starts the game as the host does and waits until the title is up.</summary>
