@@ -1566,9 +1566,10 @@ public class GameManager : MonoBehaviour
 
             currentAnimal = loadData.currentAnimal;
             currentStage = loadData.currentStage;
-            // The loaded balance goes into MD5Value only, so the "My Golds" copy changes on the
-            // next coin add or spend.
+            // The loaded balance is kept in the "My Golds" copy too, as AddCoin and SpendCoin keep it.
             MD5Value.Instance.SetInt("gold", loadData.currentCoin);
+            PlayerPrefs.SetInt("My Golds", loadData.currentCoin);
+            PlayerPrefs.Save();
 
             foreach (AnimalData one in animalData)
             {
