@@ -167,8 +167,15 @@ namespace UnityEngine
 	/// <summary>The device's screen: the environment variable SCREEN_SIZE (WIDTHxHEIGHT, e.g. 2340x1080), else 1920x1080.</summary>
 	public static class Screen
 	{
-		public static int width = Size(0, 1920);
-		public static int height = Size(1, 1080);
+		public static int width
+		{
+			get { return Size(0, 1920); }
+		}
+
+		public static int height
+		{
+			get { return Size(1, 1080); }
+		}
 
 		static int Size(int index, int fallback)
 		{
