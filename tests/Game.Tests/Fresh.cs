@@ -61,6 +61,53 @@ public abstract class Fresh
 		Engine.Run(5f);
 	}
 
+	/// <summary>Saves a returning player (tutorial seen, no first-launch cloud restore) with the given keys, as an earlier run would have left them.</summary>
+	protected static void Seed(params (string key, object value)[] keys)
+	{
+		PlayerPrefs.SetString("IsTutorial", "TRUE");
+		PlayerPrefs.SetInt("RestoreStage", 1);
+		foreach ((string key, object value) in keys)
+		{
+			if (value is int number)
+			{
+				PlayerPrefs.SetInt(key, number);
+			}
+			else
+			{
+				PlayerPrefs.SetString(key, (string)value);
+			}
+		}
+		PlayerPrefs.Save();
+	}
+
+	protected static void LaunchWith(params (string key, object value)[] keys)
+	{
+		Seed(keys);
+		Launch();
+	}
+
+	/// <summary>What the game prints while the action runs.</summary>
+	protected static string Logged(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
+	protected static string Logged(params string[] commands)
+	{
+		return Logged(() => Do(commands));
+	}
+
 	/// <summary>Runs host commands, one a line.</summary>
 	protected static void Do(params string[] commands)
 	{

@@ -11,26 +11,6 @@ using Xunit;
 /// </summary>
 public abstract class GameJob : Fresh
 {
-	/// <summary>A returning player: no cloud restore, tutorial seen; then the seeds, then the title.</summary>
-	protected static void LaunchWith(params (string key, object value)[] seeds)
-	{
-		PlayerPrefs.SetInt("RestoreStage", 1);
-		PlayerPrefs.SetString("IsTutorial", "TRUE");
-		foreach ((string key, object value) in seeds)
-		{
-			if (value is int number)
-			{
-				PlayerPrefs.SetInt(key, number);
-			}
-			else
-			{
-				PlayerPrefs.SetString(key, (string)value);
-			}
-		}
-		PlayerPrefs.Save();
-		Launch();
-	}
-
 	/// <summary>Plays the current stage's level from the title, up to the moment of a long jump.</summary>
 	protected static void PlayLevel()
 	{
@@ -41,23 +21,6 @@ public abstract class GameJob : Fresh
 	protected static void LongJump()
 	{
 		Do("press Submit", "wait 0.5", "release Submit", "wait 6.77");
-	}
-
-	/// <summary>What the game prints while the action runs.</summary>
-	protected static string Logged(Action action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			action();
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return log.ToString();
 	}
 
 	protected static int Saved(string key)

@@ -4,54 +4,16 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The title's popups run as a user runs them from the host. Each test is a new program, so the
-/// game's statics (which Engine.Reset keeps) are set as a new process starts them, before and
-/// after; the saved data a test needs is put in PlayerPrefs before Launch, as an earlier run would.
+/// The title's popups run as a user runs them from the host; the saved data a test needs is put in
+/// PlayerPrefs before Launch, as an earlier run would.
 /// </summary>
-public abstract class PopupFresh : Fresh, IDisposable
+public abstract class PopupFresh : Fresh
 {
-	protected PopupFresh()
-	{
-		NewProcess();
-	}
-
-	public void Dispose()
-	{
-		NewProcess();
-	}
-
-	static void NewProcess()
-	{
-		TitleManager.isFirst = true;
-		TitleManager.isShowMap = false;
-		TitleManager.isNotice = false;
-		CoinCollectUI.IsEnable = false;
-		BuyGoldButton.isBuy = false;
-		AnimalSelector.isRefresh = false;
-	}
-
 	/// <summary>Launches to the title and closes the first-run tutorial.</summary>
 	protected static void Title()
 	{
 		Launch();
 		Do("click TutorialClose");
-	}
-
-	/// <summary>Runs host commands and returns what they logged.</summary>
-	protected static string Logged(params string[] commands)
-	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			Do(commands);
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return log.ToString();
 	}
 
 	/// <summary>Plays the first level until the pet falls, jumping once if asked, and goes back to the title.</summary>

@@ -6,52 +6,12 @@ using Xunit;
 /// <summary>The title's jobs, run through the host's commands on the game as Boot builds it.</summary>
 public abstract class TitleFresh : Fresh
 {
-	/// <summary>A new process starts the game's statics afresh; Engine.Reset does not.</summary>
-	protected TitleFresh()
-	{
-		TitleManager.isShowMap = false;
-		TitleManager.isFirst = true;
-		TitleManager.isNotice = false;
-	}
-
 	/// <summary>Quits and starts the program again on the same saved data, up to the title.</summary>
-	protected void Restart()
+	protected static void Restart()
 	{
 		Do("quit");
 		Relaunch();
-		TitleManager.isShowMap = false;
-		TitleManager.isFirst = true;
-		TitleManager.isNotice = false;
 		Launch();
-	}
-
-	/// <summary>Saves a player who has seen the tutorial, with the given int keys (name, value, ...).</summary>
-	protected static void Seed(params object[] pairs)
-	{
-		PlayerPrefs.SetString("IsTutorial", "TRUE");
-		PlayerPrefs.SetInt("RestoreStage", 1);
-		for (int i = 0; i < pairs.Length; i += 2)
-		{
-			PlayerPrefs.SetInt((string)pairs[i], (int)pairs[i + 1]);
-		}
-		PlayerPrefs.Save();
-	}
-
-	/// <summary>Runs the commands and returns what the game printed meanwhile.</summary>
-	protected static string Logged(params string[] commands)
-	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			Do(commands);
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return log.ToString();
 	}
 }
 
@@ -60,7 +20,7 @@ public class TitleJobsStartTests : TitleFresh
 	[Fact]
 	public void SplashThenSavedProgressOnATitleRevealedFromUnderTheLoadingCover()
 	{
-		Seed("Forest_level", 10, "My Golds", 250);
+		Seed(("Forest_level", 10), ("My Golds", 250));
 		Boot.Start();
 		Engine.Run(0.5f);
 		Assert.Equal("Galberio", Shown("SplashLogo"));
@@ -83,7 +43,7 @@ public class TitleJobsStartTests : TitleFresh
 	[Fact]
 	public void TitleCoinsFollowEarningAndSpendingAndAreKept()
 	{
-		Seed("My Golds", 300);
+		Seed(("My Golds", 300));
 		Launch();
 		Assert.Equal("300", Shown("TitleCoins"));
 		GameManager.Instance.AddCoin(500);
@@ -133,7 +93,7 @@ public class TitleJobsStageTests : TitleFresh
 	[Fact]
 	public void StageAfterAClearedOneOpensAndALockedOneRefusesPlay()
 	{
-		Seed("Forest_level", 10);
+		Seed(("Forest_level", 10));
 		Launch();
 		Assert.Null(Shown("Stage2Locked"));
 		Assert.Equal("Locked", Shown("Stage3Locked"));
@@ -149,7 +109,7 @@ public class TitleJobsStageTests : TitleFresh
 	[Fact]
 	public void PickingALevelOnTheMapPlaysItInTheGameScene()
 	{
-		Seed("Forest_level", 5);
+		Seed(("Forest_level", 5));
 		Launch();
 		Do("click PlayButton", "wait 1", "click Level3", "wait 1");
 		Assert.Equal("Title", Application.loadedLevelName);
@@ -161,11 +121,11 @@ public class TitleJobsStageTests : TitleFresh
 	[Fact]
 	public void StageRewardPaysOnceWhenEveryLevelHasThreeStars()
 	{
-		Seed("Forest_level", 20);
 		for (int i = 0; i < 20; i++)
 		{
-			Seed("Forest_level_" + i, 3);
+			PlayerPrefs.SetInt("Forest_level_" + i, 3);
 		}
+		Seed(("Forest_level", 20));
 		Launch();
 		Do("click Stage1", "wait 1", "click PlayButton", "wait 1");
 		Assert.Equal("500", Shown("MapRewardValue"));
@@ -183,7 +143,7 @@ public class TitleJobsStageClearTests : TitleFresh
 	[Fact]
 	public void ClearingBeachLevel10OpensSnowReportsProgressAndAReviewPays500()
 	{
-		Seed("Beach_level", 9, "Forest_level", 10, "Current Stage", 1);
+		Seed(("Beach_level", 9), ("Forest_level", 10), ("Current Stage", 1));
 		Launch();
 		string log = Logged("click PlayButton", "wait 1", "click MapPlay", "wait 2.6", "press Submit", "wait 1", "release Submit", "wait 12");
 		Assert.Contains("achievement CgkIyJq1kfUHEAIQAg at 50%", log);
@@ -231,11 +191,11 @@ public class TitleJobsSettingTests : TitleFresh
 		Do("click SettingButton", "wait 1");
 		Assert.Equal("Logout", Shown("SettingLogin_Text"));
 		string log = Logged("click SettingLogin", "wait 1");
-		Assert.Contains("signed out", log);
+		Assert.Contains("PlayGames: signed out", log);
 		Assert.Equal("Login", Shown("SettingLogin_Text"));
 		Do("click SettingClose", "wait 1");
 		log = Logged("click BoardButton", "wait 1", "click AchieveButton", "wait 1");
-		Assert.Contains("signed in", log);
+		Assert.Contains("PlayGames: signed in", log);
 		Assert.Contains("leaderboard UI shown", log);
 		Assert.Contains("achievements UI shown", log);
 	}
@@ -252,6 +212,8 @@ public class TitleJobsSettingTests : TitleFresh
 		Assert.Equal(1000, GameManager.Instance.GetCoin());
 		Do("click SettingClose", "wait 2");
 		Assert.Equal("1000", Shown("TitleCoins"));
+		Restart();
+		Assert.Equal(1000, GameManager.Instance.GetCoin());
 	}
 }
 
@@ -263,7 +225,7 @@ public class TitleJobsDeviceTests : TitleFresh
 		Environment.SetEnvironmentVariable("GAME_DEBUG", "1");
 		try
 		{
-			Seed("Forest_level", 10);
+			Seed(("Forest_level", 10));
 			Launch();
 			Do("click TestButton", "wait 1", "click TestAddCoin", "click TestAddCoin", "click TestSpendCoin", "wait 2");
 			Assert.Equal("1000", Shown("TitleCoins"));
@@ -283,12 +245,10 @@ public class TitleJobsDeviceTests : TitleFresh
 	[Fact]
 	public void WideScreenBarsTakeTheSelectedStageColour()
 	{
-		int width = Screen.width, height = Screen.height;
-		Screen.width = 2340;
-		Screen.height = 1080;
+		Environment.SetEnvironmentVariable("SCREEN_SIZE", "2340x1080");
 		try
 		{
-			Seed("Forest_level", 10);
+			Seed(("Forest_level", 10));
 			Launch();
 			Assert.Equal(Hex(GameScene.StageColors[1]), Shown("BarColor"));
 			Do("click Stage3", "wait 1");
@@ -296,8 +256,7 @@ public class TitleJobsDeviceTests : TitleFresh
 		}
 		finally
 		{
-			Screen.width = width;
-			Screen.height = height;
+			Environment.SetEnvironmentVariable("SCREEN_SIZE", null);
 		}
 	}
 
