@@ -174,7 +174,7 @@ public static class GameScene
 		ui.captureGroup = capture;
 
 		// Too few coins to revive: the modal question, whose second button opens the gold shop.
-		BuildModal(c);
+		Make.Modal(c);
 		ui.CoinError = Make.Detail("GAME_COIN_ERROR", "GAME_COIN_ERROR_SUB", "GAME_CLOSE", "GAME_SHOP");
 		Transform shop = Make.Popup("BuyGoldPopup", c, out ui.BuyGoldPopup);
 		Make.Label("BuyGoldTitle", shop, "GAME_SHOP_TITLE");
@@ -233,27 +233,6 @@ public static class GameScene
 		open.descriptions = new[] { "GAME_OPEN_STAGE", "GAME_OPEN_HARD" };
 		Focus(open.gameObject, Click("OpenStageClose", open.transform, open.Close, "GAME_OK"));
 		return open;
-	}
-
-	static void BuildModal(Transform parent)
-	{
-		ModalPanel modal = Make.Add<ModalPanel>("ModalPanel", parent);
-		modal.modalPanelObject = Make.Obj("ModalWindow", modal.transform, false);
-		modal.modalPanelObject.AddComponent<PopupSelect>();
-		Transform w = modal.modalPanelObject.transform;
-		modal.question = Make.Text("ModalQuestion", w);
-		modal.subQuestion = Make.Text("ModalSubQuestion", w);
-		modal.iconImage = Make.Image("ModalIcon", w);
-		Button[] buttons = Make.Array(4, i => Make.Button("ModalButton" + (i + 1), w, null, ""));
-		Text[] texts = Make.Array(4, i => buttons[i].GetComponentInChildren<Text>(true));
-		modal.button1 = buttons[0];
-		modal.button2 = buttons[1];
-		modal.button3 = buttons[2];
-		modal.button4 = buttons[3];
-		modal.button1Text = texts[0];
-		modal.button2Text = texts[1];
-		modal.button3Text = texts[2];
-		modal.button4Text = texts[3];
 	}
 
 	/// <summary>A button with its label NAME_Text showing the localized key; with a highlight, SelectableUI moves it there on a TV.</summary>

@@ -77,6 +77,28 @@ public static class Make
 		return button;
 	}
 
+	/// <summary>The scene's ModalPanel: ModalWindow with ModalQuestion, ModalSubQuestion, ModalIcon and ModalButton1..4.</summary>
+	public static void Modal(Transform parent)
+	{
+		ModalPanel modal = Add<ModalPanel>("ModalPanel", parent);
+		modal.modalPanelObject = Obj("ModalWindow", modal.transform, false);
+		modal.modalPanelObject.AddComponent<PopupSelect>();
+		Transform w = modal.modalPanelObject.transform;
+		modal.question = Text("ModalQuestion", w);
+		modal.subQuestion = Text("ModalSubQuestion", w);
+		modal.iconImage = Image("ModalIcon", w);
+		Button[] buttons = Array(4, i => Button("ModalButton" + (i + 1), w, null, ""));
+		Text[] texts = Array(4, i => buttons[i].GetComponentInChildren<Text>(true));
+		modal.button1 = buttons[0];
+		modal.button2 = buttons[1];
+		modal.button3 = buttons[2];
+		modal.button4 = buttons[3];
+		modal.button1Text = texts[0];
+		modal.button2Text = texts[1];
+		modal.button3Text = texts[2];
+		modal.button4Text = texts[3];
+	}
+
 	/// <summary>A modal question with one button a title, in order.</summary>
 	public static ModalPanelDetails Detail(string question, string subQuestion, params string[] buttons)
 	{

@@ -125,22 +125,7 @@ public static class TitleScene
 		Focus(Make.Click("OpenStageClose", title.openStageUI.transform, title.openStageUI.Close, "OK"));
 
 		// The modal panel and its questions, and the quit dialog (Escape).
-		ModalPanel modal = Make.Add<ModalPanel>("ModalPanel", r);
-		modal.modalPanelObject = Make.Obj("ModalWindow", modal.transform, false);
-		modal.modalPanelObject.AddComponent<PopupSelect>();
-		Transform w = modal.modalPanelObject.transform;
-		modal.question = Make.Text("ModalQuestion", w);
-		modal.subQuestion = Make.Text("ModalSubQuestion", w);
-		modal.iconImage = Make.Image("ModalIcon", w);
-		Button[] choices = Make.Array(4, i => Make.Button("ModalButton" + (i + 1), w, null, ""));
-		modal.button1 = choices[0];
-		modal.button2 = choices[1];
-		modal.button3 = choices[2];
-		modal.button4 = choices[3];
-		modal.button1Text = choices[0].GetComponentInChildren<Text>(true);
-		modal.button2Text = choices[1].GetComponentInChildren<Text>(true);
-		modal.button3Text = choices[2].GetComponentInChildren<Text>(true);
-		modal.button4Text = choices[3].GetComponentInChildren<Text>(true);
+		Make.Modal(r);
 		title.ReviewDetail = Make.Detail("REVIEW_QUESTION", "REVIEW_REWARD", "REVIEW_RATE", "REVIEW_LATER", "REVIEW_NEVER");
 		title.SaveDetail = Make.Detail("SAVE_QUESTION", "SAVE_WARNING", "CANCEL", "SAVE_YES");
 		title.QuitDetail = Make.Detail("QUIT_QUESTION", null, "QUIT_YES", "CANCEL");
