@@ -214,7 +214,8 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static object CallByName(object target, string name, object value, bool result)
+		/// <summary>Calls a method by name for its result (a coroutine started by name).</summary>
+		internal static object CallForResult(object target, string name, object value)
 		{
 			MethodInfo m = Find(target.GetType(), name);
 			if (m == null)

@@ -313,7 +313,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value = null)
 		{
-			IEnumerator routine = Engine.CallByName(this, methodName, value, true) as IEnumerator;
+			IEnumerator routine = Engine.CallForResult(this, methodName, value) as IEnumerator;
 			return Engine.StartCoroutine(this, routine, methodName);
 		}
 
