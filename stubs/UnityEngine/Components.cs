@@ -89,12 +89,6 @@ namespace UnityEngine
 		{
 			floats[propertyName] = value;
 		}
-
-		public float GetFloat(string propertyName)
-		{
-			float value;
-			return floats.TryGetValue(propertyName, out value) ? value : 0f;
-		}
 	}
 
 	public class Mesh : Object

@@ -207,23 +207,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject go in Engine.objects)
-			{
-				if (go.activeInHierarchy && go.tag == tag)
-				{
-					return go;
-				}
-			}
-			return null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
-		}
-
 		internal string Path()
 		{
 			Transform parent = transform.parent;
@@ -332,11 +315,6 @@ namespace UnityEngine
 			Engine.StopCoroutines(this, c => c == routine);
 		}
 
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this, c => true);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			Engine.Invoke(this, methodName, time, -1f);
@@ -360,11 +338,6 @@ namespace UnityEngine
 		public bool IsInvoking(string methodName)
 		{
 			return Engine.invokes.Exists(i => i.target == this && i.methodName == methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

@@ -82,11 +82,6 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Engine.Clone(original, null);
-		}
-
 		public static void Destroy(Object obj, float t = 0f)
 		{
 			Engine.Destroy(obj, t);

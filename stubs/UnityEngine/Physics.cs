@@ -12,7 +12,6 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public bool isKinematic;
 		public bool detectCollisions = true;
-		public bool useGravity = true;
 
 		public void WakeUp()
 		{

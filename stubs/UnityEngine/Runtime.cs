@@ -71,9 +71,7 @@ namespace UnityEngine
 
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static int frameCount { get { return Engine.frameCount; } }
 
 		// One fixed step runs each frame, so the fixed step is the frame's scaled time.
 		public static float fixedDeltaTime
@@ -89,7 +87,6 @@ namespace UnityEngine
 
 		internal static void Advance(float frame)
 		{
-			unscaledDeltaTime = frame;
 			realtimeSinceStartup += frame;
 			deltaTime = frame * scale;
 			time += deltaTime;
@@ -98,7 +95,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			scale = 1f;
-			time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+			time = deltaTime = realtimeSinceStartup = 0f;
 		}
 	}
 
@@ -336,17 +333,6 @@ namespace UnityEngine
 			return v == null ? defaultValue : int.Parse(v);
 		}
 
-		public static void SetFloat(string key, float value)
-		{
-			Prefs[key] = new Entry { type = "float", value = value.ToString("R", System.Globalization.CultureInfo.InvariantCulture) };
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			string v = Get(key, "float");
-			return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
-		}
-
 		public static void SetString(string key, string value)
 		{
 			Prefs[key] = new Entry { type = "string", value = value };
@@ -365,11 +351,6 @@ namespace UnityEngine
 		public static void DeleteKey(string key)
 		{
 			Prefs.Remove(key);
-		}
-
-		public static void DeleteAll()
-		{
-			Prefs.Clear();
 		}
 
 		public static void Save()

@@ -158,11 +158,6 @@ namespace UnityEngine
 			SetSiblingIndex(int.MaxValue);
 		}
 
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
 		{
 			position += relativeTo == Space.Self ? rotation * translation : translation;
