@@ -77,11 +77,10 @@ public class CaptureResult : MonoBehaviour {
 		}
 
 		if(capture == null) {
-			// Output is cropped to 16:9; a fractional height is converted to the fractional part
-			// plus one.
+			// Output is cropped to 16:9; a fractional height is rounded up to the next whole pixel.
 			float convertHeight = width * 9.0f / 16.0f;
 			if(convertHeight - (int)convertHeight > 0) {
-				convertHeight = convertHeight - (int)convertHeight + 1;
+				convertHeight = (int)convertHeight + 1;
 			}
 
 			Debug.Log(convertHeight + " -> " + (height - convertHeight));

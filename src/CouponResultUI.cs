@@ -54,8 +54,8 @@ public class CouponResultUI : MonoBehaviour {
 								itemUI[i].icon.sprite = GameManager.Instance.GetAnimalData(info.items[i].rewardValue).icon;
 							}
 							
-							// Counts of 1 or less show no number.
-							if(info.items[i].rewardValue > 1) {
+							// A coin count of 1 or less shows no number; a pet's value is its index.
+							if(info.items[i].rewardItem == ItemType.Coin && info.items[i].rewardValue > 1) {
 								if(!string.IsNullOrEmpty(valueFormat)) {
 									itemUI[i].count.text = string.Format(valueFormat, info.items[i].rewardValue);
 								} else {

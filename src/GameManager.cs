@@ -151,6 +151,7 @@ public class GameManager : MonoBehaviour
         {
             instance = this;
             InitDetail();
+            isTV = Util.DetectAndroidTV();
             LoadData();
         }
         else if (instance != this)
@@ -176,7 +177,6 @@ public class GameManager : MonoBehaviour
     void Start()
     {
         Tracker.Instance.StartSession();
-        isTV = Util.DetectAndroidTV();
         Debug.Log("Is TV : " + isTV);
         if (audioSource == null)
         {
@@ -1566,9 +1566,11 @@ public class GameManager : MonoBehaviour
 
             currentAnimal = loadData.currentAnimal;
             currentStage = loadData.currentStage;
-            // The loaded balance is kept in the "My Golds" copy too, as AddCoin and SpendCoin keep it.
+            // The loaded balance and pet are kept in PlayerPrefs too, as AddCoin, SpendCoin and
+            // ChangeAnimal keep them.
             MD5Value.Instance.SetInt("gold", loadData.currentCoin);
             PlayerPrefs.SetInt("My Golds", loadData.currentCoin);
+            PlayerPrefs.SetInt("Current Animal", currentAnimal);
             PlayerPrefs.Save();
 
             foreach (AnimalData one in animalData)

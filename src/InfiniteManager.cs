@@ -251,6 +251,7 @@ public class InfiniteManager : MonoBehaviour
         }
 
         levelIndex++;
+        isGameOver = false;
 
         // After the whole list is used, a fresh shuffle of all levels starts again from index 0.
         if (RandomLevels.Count - 1 < levelIndex)
@@ -291,9 +292,6 @@ public class InfiniteManager : MonoBehaviour
                     GameUI.Instance.ShowCurrent();
             });
         }
-
-        if (GameManager.Instance != null)
-            GameManager.Instance.AddPlayCount();
     }
 
     public void Revive(bool isCount = false)

@@ -213,9 +213,8 @@ public class StageManager : MonoBehaviour {
 
                 if (loadLevel != null)
                 {
-                    // Only slots from currentLevel - 1 upward were ever filled by InitStage, so
-                    // lower slots stay null and are skipped here.
-                    for (int i = currentLevel - 1; i < loadLevel.Length; i++)
+                    // Levels passed since the load fill lower slots too, so every slot is checked.
+                    for (int i = 0; i < loadLevel.Length; i++)
                     {
                         if (loadLevel[i] != null)
                         {
@@ -892,6 +891,7 @@ public class StageManager : MonoBehaviour {
                 {
                     currentLevel++;
                 }
+                isGameOver = false;
                 Init();
             }
             else if (currentLevel == limitLevel)

@@ -1103,8 +1103,9 @@ public class TitleManager : MonoBehaviour
 		UnityEngine.Debug.Log ("Spend Currency -> " + currencyName + ", Balance : " + balance);
 		// Captured before the modal opens because tapjoyCoin is overwritten with the new balance
 		// at the end of this method, and the button action runs later. Granting from tapjoyCoin
-		// inside the delegate would pay the remaining balance instead.
-		int spendCoin = tapjoyCoin;
+		// inside the delegate would pay the remaining balance instead. Points still pending under
+		// "TapjoyGold" are added, so they are not lost.
+		int spendCoin = tapjoyCoin + PlayerPrefs.GetInt ("TapjoyGold", 0);
 
 		// 使用した分のコインを保存しておく
 		PlayerPrefs.SetInt ("TapjoyGold", spendCoin);
