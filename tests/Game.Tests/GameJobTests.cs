@@ -23,6 +23,15 @@ public abstract class GameJob : Fresh
 		Do("press Submit", "wait 0.5", "release Submit", "wait 6.77");
 	}
 
+	/// <summary>Escape pauses the run and, pressed again, resumes it after the count.</summary>
+	protected static void PauseAndResumeByEscape()
+	{
+		Do("key Escape", "wait 0.1");
+		Assert.Equal("Paused", Shown("PauseTitle"));
+		Do("key Escape", "wait 3.1");
+		Assert.Null(Shown("PauseTitle"));
+	}
+
 	protected static int Saved(string key)
 	{
 		return PlayerPrefs.GetInt(key, -99);
@@ -70,6 +79,7 @@ public class FailJobTests : GameJob
 		Do("wait 3.85");
 		LongJump();
 		Assert.Equal("4", Shown("LevelText"));
+		PauseAndResumeByEscape();
 
 		Do("wait 4");
 		Assert.Equal("Failed!", Shown("FailTitle"));
@@ -107,10 +117,7 @@ public class FailJobTests : GameJob
 		Assert.Null(Shown("PauseTitle"));
 		Assert.Equal("1", Shown("LevelText"));
 
-		Do("key Escape", "wait 0.1");
-		Assert.Equal("Paused", Shown("PauseTitle"));
-		Do("key Escape", "wait 3.1");
-		Assert.Null(Shown("PauseTitle"));
+		PauseAndResumeByEscape();
 
 		Do("pause", "wait 0.1", "resume", "wait 1");
 		Assert.Equal("||", Shown("PauseCount"));
@@ -168,6 +175,7 @@ public class EndlessJobTests : GameJob
 			{
 				LongJump();
 				Assert.Equal("110", Shown("LevelText"));
+				PauseAndResumeByEscape();
 			}
 			Do("wait 4");
 		});

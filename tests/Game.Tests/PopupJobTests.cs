@@ -190,6 +190,9 @@ public class PopupCouponTests : PopupFresh
 		Assert.Equal("This coupon was already used.", Shown("CouponResultText"));
 		Do("click CouponOK");
 		Assert.Equal(500, Coins);
+		Do("type CouponInput HUSKYFRIEND");
+		Assert.Equal("", Shown("CouponItem1Count"));
+		Assert.Equal("x100", Shown("CouponItem2Count"));
 	}
 }
 

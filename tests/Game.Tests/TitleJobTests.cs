@@ -201,19 +201,22 @@ public class TitleJobsSettingTests : TitleFresh
 	}
 
 	[Fact]
-	public void CloudSaveBringsTheCoinsBack()
+	public void CloudSaveBringsTheCoinsAndThePetBack()
 	{
-		Seed();
+		Seed(("animal_Husky", 1));
 		Launch();
 		GameManager.Instance.AddCoin(1000);
 		Do("click SettingButton", "wait 1", "click SettingSave", "wait 1", "click ModalButton2", "wait 2");
 		Assert.True(GameManager.Instance.SpendCoin(1000));
-		Do("click SettingLoad", "wait 3");
+		Do("click SettingClose", "wait 1", "click DogsButton", "wait 1", "drag DogsPopup 0.34", "wait 1", "click DogsEquip", "wait 1");
+		Assert.Equal(2, GameManager.Instance.GetAnimalIndex());
+		Do("click SettingButton", "wait 1", "click SettingLoad", "wait 3");
 		Assert.Equal(1000, GameManager.Instance.GetCoin());
 		Do("click SettingClose", "wait 2");
 		Assert.Equal("1000", Shown("TitleCoins"));
 		Restart();
 		Assert.Equal(1000, GameManager.Instance.GetCoin());
+		Assert.Equal(0, GameManager.Instance.GetAnimalIndex());
 	}
 }
 
@@ -281,6 +284,11 @@ public class TitleJobsDeviceTests : TitleFresh
 			Assert.Equal("MapPlay", Shown("TitleSelection"));
 			Do("key Escape", "wait 1");
 			Assert.Equal("PlayButton", Shown("TitleSelection"));
+
+			Do("click PlayButton", "wait 1", "click MapPlay", "wait 5");
+			Assert.Equal("Failed!", Shown("FailTitle"));
+			Assert.DoesNotContain("interstitial shown", Logged("click ReviveAdButton", "wait 0.1"));
+			Assert.Equal("3", Shown("PauseCount"));
 		}
 		finally
 		{
