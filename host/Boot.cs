@@ -71,7 +71,6 @@ public static class Boot
 	{
 		GameManager manager = Make.Add<GameManager>("GameManager", null, false);
 		manager.versionCode = 1;
-		manager.isTest = Environment.GetEnvironmentVariable("GAME_DEBUG") == "1";
 		manager.iconGold = Make.Sprite("icon_gold");
 		manager.stageData = new List<StageData>();
 		for (int i = 0; i < StageNames.Length; i++)
@@ -119,7 +118,8 @@ public static class Boot
 		move.Delay = 0.2f;
 		manager.sceneManager = move;
 
-		// The progress overlay and the debug board (GAME_DEBUG=1 shows its button on the title).
+		// The progress overlay and the debug board (its title button shows only where isTest is set,
+		// which the host never does).
 		GameManagerUI ui = Make.Add<GameManagerUI>("GameManagerUI", manager.transform);
 		ui.progress = Make.Obj("Progress", ui.transform, false);
 		Make.Text("ProgressText", ui.progress.transform, "Loading...");

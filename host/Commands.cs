@@ -7,7 +7,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The typed commands of the host (README): each acts as a user would and then runs one frame;
-/// wait runs the loop for game seconds. Do returns false on quit.
+/// wait runs the loop for game seconds. Do returns false on quit, and after the frame in which the
+/// game calls Application.Quit, as a device ends the app then.
 /// </summary>
 public static class Commands
 {
@@ -24,7 +25,7 @@ public static class Commands
 		{
 			case "wait":
 				Engine.Run(Number(arg));
-				return true;
+				return !Application.isQuitting || Do("quit");
 			case "click":
 				Act(arg, go => ExecuteEvents.Execute(go, Pointer(), ExecuteEvents.pointerClickHandler));
 				break;
@@ -100,7 +101,7 @@ public static class Commands
 				return true;
 		}
 		Engine.Frame();
-		return true;
+		return !Application.isQuitting || Do("quit");
 	}
 
 	/// <summary>Each active Text as NAME: text.</summary>

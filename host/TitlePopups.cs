@@ -102,12 +102,6 @@ public static class TitlePopups
 			gold.priceText = Make.Label(name + "Price", gold.transform, "SHOP_BUY");
 			first = first ?? button;
 		}
-		NoADsUI noAds = Make.Add<NoADsUI>("NoAdsPopup", panel.transform, false);
-		Button noAdsOpen = Make.Click("NoAdsButton", panel.transform, () => noAds.Show(null), "SHOP_NO_ADS");
-		Make.Label("NoAdsText", noAds.transform, "NO_ADS_TEXT");
-		noAds.textPrice = Make.Text("NoAdsPrice", noAds.transform);
-		Focus(noAds.gameObject, noAdsOpen, Make.Click("NoAdsBuy", noAds.transform, noAds.NoADs, "NO_ADS_BUY"));
-		Make.Click("NoAdsClose", noAds.transform, noAds.Close, "POPUP_CLOSE");
 		Make.Click("RestoreButton", panel.transform, title.RestoreAnimal, "SHOP_RESTORE");
 		Make.Click("BuyGoldClose", panel.transform, title.HideBuyGold, "POPUP_CLOSE");
 		Focus(panel, open, first);

@@ -540,11 +540,11 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs frames for the given seconds of game time (at least one frame).</summary>
+		/// <summary>Runs frames for the given seconds of game time (at least one frame), none after the frame in which the game quits.</summary>
 		public static void Run(float seconds)
 		{
 			int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
-			for (int i = 0; i < frames; i++)
+			for (int i = 0; i < frames && !Application.isQuitting; i++)
 			{
 				Frame();
 			}

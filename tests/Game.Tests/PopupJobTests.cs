@@ -232,17 +232,19 @@ public class PopupStoreTests : PopupFresh
 		Assert.Contains("IAP: purchase of gold_12000 not paid", log);
 		Assert.Null(Shown("ProgressText"));
 
-		Do("click NoAdsButton");
-		Assert.Contains("IAP: purchase of no_ads not paid", Logged("click NoAdsBuy", "wait 1"));
-		Assert.Null(Shown("NoAdsText"));
-		Assert.Null(Shown("ProgressText"));
-
 		Assert.Contains("IAP: restore found nothing paid", Logged("click RestoreButton", "wait 1"));
 		Assert.Null(Shown("ProgressText"));
 		Assert.Equal(0, Coins);
+		Assert.Equal("Buy gold", Shown("BuyGoldTitle"));
+
+		Do("click BuyGoldClose", "wait 1", "click PlayButton", "wait 1", "click MapPlay", "wait 5", "click NoAdsButton");
+		Assert.Equal("Play without ads?", Shown("NoAdsText"));
+		Assert.Contains("IAP: purchase of no_ads not paid", Logged("click NoAdsBuy", "wait 1"));
+		Assert.Null(Shown("NoAdsText"));
+		Assert.Null(Shown("ProgressText"));
+		Assert.Equal("Failed!", Shown("FailTitle"));
 		Assert.False(GameManager.Instance.IsNoADs);
 		Assert.False(PlayerPrefs.HasKey("NoADs"));
-		Assert.Equal("Buy gold", Shown("BuyGoldTitle"));
 	}
 }
 

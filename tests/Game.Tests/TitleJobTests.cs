@@ -72,7 +72,7 @@ public class TitleJobsStartTests : TitleFresh
 	}
 
 	[Fact]
-	public void EscapeAsksBeforeQuitting()
+	public void EscapeAsksBeforeQuittingAndYesEndsTheProgram()
 	{
 		Seed();
 		Launch();
@@ -83,8 +83,9 @@ public class TitleJobsStartTests : TitleFresh
 		Do("key Escape", "wait 1", "key Escape", "wait 1");
 		Assert.Null(Shown("QuitQuestion"));
 		Assert.False(Application.isQuitting);
-		Do("key Escape", "wait 1", "click QuitYes");
-		Assert.True(Application.isQuitting);
+		Do("key Escape", "wait 1");
+		string log = Logged(() => Assert.False(Commands.Do("click QuitYes")));
+		Assert.Contains("Nex8: EndSession", log);
 	}
 }
 
@@ -225,24 +226,18 @@ public class TitleJobsDeviceTests : TitleFresh
 	[Fact]
 	public void DebugBoardMovesCoinsAndResetsOrClearsStages()
 	{
-		Environment.SetEnvironmentVariable("GAME_DEBUG", "1");
-		try
-		{
-			Seed(("Forest_level", 10));
-			Launch();
-			Do("click TestButton", "wait 1", "click TestAddCoin", "click TestAddCoin", "click TestSpendCoin", "wait 2");
-			Assert.Equal("1000", Shown("TitleCoins"));
-			Do("click TestResetStage", "wait 1");
-			Assert.Equal("Locked", Shown("Stage2Locked"));
-			Do("click TestClearAll", "wait 1");
-			Assert.Equal("20/20", Shown("Stage3Progress"));
-			Do("click TestClose", "wait 1");
-			Assert.Null(Shown("TestAddCoin_Text"));
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("GAME_DEBUG", null);
-		}
+		Seed(("Forest_level", 10));
+		Boot.Start();
+		GameManager.Instance.isTest = true;
+		Engine.Run(5f);
+		Do("click TestButton", "wait 1", "click TestAddCoin", "click TestAddCoin", "click TestSpendCoin", "wait 2");
+		Assert.Equal("1000", Shown("TitleCoins"));
+		Do("click TestResetStage", "wait 1");
+		Assert.Equal("Locked", Shown("Stage2Locked"));
+		Do("click TestClearAll", "wait 1");
+		Assert.Equal("20/20", Shown("Stage3Progress"));
+		Do("click TestClose", "wait 1");
+		Assert.Null(Shown("TestAddCoin_Text"));
 	}
 
 	[Fact]
