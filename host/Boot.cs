@@ -31,7 +31,7 @@ public static class Boot
 		camera.tag = "MainCamera";
 		SplashManager splash = Make.Add<SplashManager>("SplashManager", root.transform);
 		GameObject logo = Make.Obj("Splash", root.transform, false);
-		Make.Text("SplashLogo", logo.transform, "Galberio");
+		Make.Text("SplashLogo", logo.transform, "Logo");
 		splash.splashsAOS = new List<SplashInfo>
 		{
 			new SplashInfo { splashObject = logo, subObjects = new SplashSubObject[0], showTime = 1f, background = Color.white },

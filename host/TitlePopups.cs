@@ -326,7 +326,7 @@ public static class TitlePopups
 	static void Web(Transform root)
 	{
 		WebViewUI web = Make.Add<WebViewUI>("WebView", root, false);
-		web.url = "https://example.com/cliffyjump/news";
+		web.url = "https://example.com/news";
 		web.isAndroidWebView = true;
 		web.referenceResolution = new Vector2(1280f, 720f);
 		web.matchWidthOrHeight = 0.5f;

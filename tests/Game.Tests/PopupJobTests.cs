@@ -316,7 +316,7 @@ public class PopupWebPageTests : PopupFresh
 	{
 		Title();
 		string log = Logged("click WebButton", "wait 1");
-		Assert.Contains("load https://example.com/cliffyjump/news", log);
+		Assert.Contains("load https://example.com/news", log);
 		Assert.Contains(": shown", log);
 		Assert.Equal("News", Shown("WebTitle"));
 
