@@ -23,13 +23,6 @@ public class AdsRandomBanner : MonoBehaviour
 		HidePauseBanner ();
 	}
 
-	void OnDestroy ()
-	{
-		if (instance == this) {
-			instance = null;
-		}
-	}
-
 	/// <summary>
 	/// Shows banners[index] alone.
 	/// </summary>

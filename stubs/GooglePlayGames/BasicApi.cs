@@ -38,13 +38,10 @@ namespace GooglePlayGames.BasicApi
 
 	public class Achievement
 	{
-		public Achievement(string id, bool isRevealed)
+		public Achievement(bool isRevealed)
 		{
-			Id = id;
 			IsRevealed = isRevealed;
 		}
-
-		public string Id { get; private set; }
 
 		public bool IsRevealed { get; private set; }
 	}

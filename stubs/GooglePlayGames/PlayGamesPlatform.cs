@@ -146,7 +146,7 @@ namespace GooglePlayGames
 			{
 				return null;
 			}
-			return new Achievement(achievementId, true);
+			return new Achievement(true);
 		}
 
 		public void LoadAchievements(Action<IAchievement[]> callback)

@@ -414,12 +414,6 @@ namespace UnityEngine
 			bools[name] = value;
 		}
 
-		public bool GetBool(string name)
-		{
-			bool value;
-			return bools.TryGetValue(name, out value) && value;
-		}
-
 		public void Play(string stateName)
 		{
 			currentState = stateName;

@@ -44,7 +44,6 @@ namespace UnityEngine
 
 		public static Func<string, Type, Object> ResourceResolver;
 		public static int frameCount;
-		public static int exceptionCount;
 
 		/// <summary>Registers the builder that creates the objects of a scene.</summary>
 		public static void RegisterScene(string name, Action builder)
@@ -79,7 +78,6 @@ namespace UnityEngine
 			sceneBuilders.Clear();
 			pendingScene = null;
 			ResourceResolver = null;
-			exceptionCount = 0;
 			Time.Reset();
 			Input.Reset();
 			PlayerPrefs.Load();
@@ -241,7 +239,6 @@ namespace UnityEngine
 
 		internal static void LogException(Exception e)
 		{
-			exceptionCount++;
 			Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
 		}
 

@@ -1,14 +1,13 @@
 // Stand-in for Unity's event system (UnityEngine.EventSystems), written for this build (no
 // renderer, no input module or raycasts); not Unity's code. EventSystem keeps the selection and
 // sends OnDeselect/OnSelect; ExecuteEvents sends an event to the components of one object, which
-// is how the host clicks, drags and submits like a user.
+// is how the host clicks and drags like a user.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
 	public interface IEventSystemHandler { }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
 	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
@@ -27,7 +26,6 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public Vector2 position;
 		/// <summary>Pointer movement since the last drag event, in canvas units.</summary>
 		public Vector2 delta;
 
@@ -126,11 +124,6 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IPointerClickHandler> pointerClickHandler
 		{
 			get { return (h, d) => h.OnPointerClick((PointerEventData)d); }
-		}
-
-		public static EventFunction<ISubmitHandler> submitHandler
-		{
-			get { return (h, d) => h.OnSubmit(d); }
 		}
 
 		public static EventFunction<ISelectHandler> selectHandler

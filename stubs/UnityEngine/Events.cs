@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityAction), written for this build (no
 // renderer, no inspector); not Unity's code. Listeners are plain delegates (AddListener,
-// RemoveListener, RemoveAllListeners). Invoke runs the listeners as they stood when it began, so
-// a listener added or removed during the call takes effect from the next call.
+// RemoveAllListeners). Invoke runs the listeners as they stood when it began, so a listener added
+// or removed during the call takes effect from the next call.
 using System;
 using System.Collections.Generic;
 
@@ -30,14 +30,6 @@ namespace UnityEngine.Events
 			calls.Add(call);
 		}
 
-		protected void Remove(Delegate call)
-		{
-			if (calls != null)
-			{
-				calls.Remove(call);
-			}
-		}
-
 		public void RemoveAllListeners()
 		{
 			calls = null;
@@ -53,7 +45,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { Add(call); }
-		public void RemoveListener(UnityAction call) { Remove(call); }
 
 		public void Invoke()
 		{
@@ -68,7 +59,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
 		public void Invoke(T0 arg0)
 		{

@@ -48,11 +48,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public GameObject gameObject
-		{
-			get { return this; }
-		}
-
 		public Transform transform
 		{
 			get { return (Transform)components[0]; }
@@ -243,22 +238,15 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
 		public bool CompareTag(string value) { return gameObject.CompareTag(value); }
 
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			gameObject.SendMessage(methodName, value, options);
-		}
-
 		public Animation animation { get { return gameObject.animation; } }
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
 		public Collider collider { get { return gameObject.collider; } }
 		public Renderer renderer { get { return gameObject.renderer; } }
-		public Camera camera { get { return gameObject.camera; } }
 	}
 
 	public class Behaviour : Component
@@ -320,11 +308,6 @@ namespace UnityEngine
 			Engine.Invoke(this, methodName, time, -1f);
 		}
 
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Engine.Invoke(this, methodName, time, repeatRate);
-		}
-
 		public void CancelInvoke()
 		{
 			Engine.invokes.RemoveAll(i => i.target == this);
@@ -333,11 +316,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			Engine.invokes.RemoveAll(i => i.target == this && i.methodName == methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.invokes.Exists(i => i.target == this && i.methodName == methodName);
 		}
 	}
 }

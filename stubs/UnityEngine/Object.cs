@@ -22,11 +22,6 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return instanceId;
-		}
-
 		public override string ToString()
 		{
 			return name + " (" + GetType().Name + ")";
@@ -116,10 +111,5 @@ namespace UnityEngine
 		{
 			return Engine.FindAll(typeof(T)).ConvertAll(o => (T)o).ToArray();
 		}
-	}
-
-	// Objects that are assets rather than scene objects: they have no life cycle.
-	public class ScriptableObject : Object
-	{
 	}
 }

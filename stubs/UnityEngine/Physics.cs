@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity;
 		public bool isKinematic;
 		public bool detectCollisions = true;
 
@@ -46,18 +45,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-
-		internal override Bounds WorldBounds()
-		{
-			Vector3 scale = transform.lossyScale;
-			float d = 2f * radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
-			return new Bounds(transform.TransformPoint(center), new Vector3(d, d, d));
-		}
-	}
 
 	internal struct Bounds
 	{
@@ -89,16 +76,6 @@ namespace UnityEngine
 	{
 		public Collider collider { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; }
-
-		public GameObject gameObject
-		{
-			get { return collider.gameObject; }
-		}
-
-		public Transform transform
-		{
-			get { return collider.transform; }
-		}
 	}
 
 	public static class Physics

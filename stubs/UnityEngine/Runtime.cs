@@ -133,11 +133,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void LoadLevel(string name)
-		{
-			Engine.LoadLevel(name);
-		}
-
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
 			return Engine.LoadLevel(name);

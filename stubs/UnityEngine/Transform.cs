@@ -1,7 +1,6 @@
 // Stand-in for Unity's Transform and RectTransform, written for this build; not Unity's code.
 // World values are worked out from the parent chain (position, rotation, scale).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,7 +11,7 @@ namespace UnityEngine
 		Self = 1,
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal readonly List<Transform> children = new List<Transform>();
 		Transform parentTransform;
@@ -52,23 +51,6 @@ namespace UnityEngine
 		{
 			get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
 			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
-		}
-
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
 		}
 
 		public Vector3 TransformPoint(Vector3 point)
@@ -120,11 +102,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Transform GetChild(int index)
-		{
-			return children[index];
-		}
-
 		public Transform Find(string name)
 		{
 			Transform found = this;
@@ -137,11 +114,6 @@ namespace UnityEngine
 				}
 			}
 			return found;
-		}
-
-		public int GetSiblingIndex()
-		{
-			return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
 		}
 
 		public void SetSiblingIndex(int index)
@@ -188,11 +160,6 @@ namespace UnityEngine
 			{
 				rotation = Quaternion.LookRotation(direction);
 			}
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return children.ToArray().GetEnumerator();
 		}
 	}
 

@@ -52,8 +52,6 @@ namespace UnityEngine.UI
 		[SerializeField]
 		Font m_Font;
 		[SerializeField]
-		int m_FontSize = 14;
-		[SerializeField]
 		TextAnchor m_Alignment = TextAnchor.UpperLeft;
 
 		/// <summary>The shown string; null is kept as empty, as Unity does.</summary>
@@ -67,12 +65,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_Font; }
 			set { m_Font = value; }
-		}
-
-		public int fontSize
-		{
-			get { return m_FontSize; }
-			set { m_FontSize = value; }
 		}
 
 		public TextAnchor alignment
@@ -125,8 +117,6 @@ namespace UnityEngine.UI
 	public struct ColorBlock
 	{
 		public Color normalColor;
-		public Color highlightedColor;
-		public Color pressedColor;
 		public Color disabledColor;
 
 		public static ColorBlock defaultColorBlock
@@ -135,8 +125,6 @@ namespace UnityEngine.UI
 			{
 				ColorBlock c;
 				c.normalColor = new Color(1f, 1f, 1f, 1f);
-				c.highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f);
-				c.pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 1f);
 				c.disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f);
 				return c;
 			}
@@ -244,7 +232,7 @@ namespace UnityEngine.UI
 		public virtual void OnDeselect(BaseEventData eventData) { }
 	}
 
-	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Button : Selectable, IPointerClickHandler
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
@@ -267,7 +255,6 @@ namespace UnityEngine.UI
 		}
 
 		public virtual void OnPointerClick(PointerEventData eventData) { Press(); }
-		public virtual void OnSubmit(BaseEventData eventData) { Press(); }
 	}
 
 	/// <summary>
@@ -275,7 +262,7 @@ namespace UnityEngine.UI
 	/// all off, turning the only one on off keeps it on (and fires onValueChanged(true)); turning one
 	/// on turns the group's others off, each firing onValueChanged(false).
 	/// </summary>
-	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Toggle : Selectable, IPointerClickHandler
 	{
 		[Serializable]
 		public class ToggleEvent : UnityEvent<bool> { }
@@ -355,7 +342,6 @@ namespace UnityEngine.UI
 		}
 
 		public virtual void OnPointerClick(PointerEventData eventData) { InternalToggle(); }
-		public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
 	}
 
 	/// <summary>Holds the enabled toggles whose group is this one; at most one of them is on.</summary>
@@ -448,11 +434,6 @@ namespace UnityEngine.UI
 			set { m_OnEndEdit = value; }
 		}
 
-		public bool isFocused
-		{
-			get { return editing; }
-		}
-
 		public void ActivateInputField()
 		{
 			if (IsActive() && IsInteractable())
@@ -520,22 +501,10 @@ namespace UnityEngine.UI
 			set { m_OnValueChanged = value; }
 		}
 
-		public Vector2 normalizedPosition
-		{
-			get { return position; }
-			set { SetPosition(value); }
-		}
-
 		public float horizontalNormalizedPosition
 		{
 			get { return position.x; }
 			set { SetPosition(new Vector2(value, position.y)); }
-		}
-
-		public float verticalNormalizedPosition
-		{
-			get { return position.y; }
-			set { SetPosition(new Vector2(position.x, value)); }
 		}
 
 		/// <summary>Nothing keeps moving after a drag in this build, so there is nothing to stop.</summary>
