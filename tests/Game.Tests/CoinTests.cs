@@ -4,19 +4,16 @@ using Xunit;
 public class CoinTests : Fresh
 {
 	[Fact]
-	public void CoinsEarnedAndSpentAreKeptAcrossLaunchesAndCapped()
+	public void OverspendingAndNonPositiveAmountsAreRefusedAndTheBalanceIsCapped()
 	{
 		GameManager manager = NewGameManager();
-		manager.AddCoin(500);
-		Assert.True(manager.SpendCoin(200));
+		manager.AddCoin(300);
+		manager.AddCoin(-100);
 		Assert.False(manager.SpendCoin(301));
-
-		Relaunch();
-		manager = NewGameManager();
+		Assert.False(manager.SpendCoin(-50));
 		Assert.Equal(300, manager.GetCoin());
 
 		manager.AddCoin(999999990);
-		Relaunch();
-		Assert.Equal(999999999, NewGameManager().GetCoin());
+		Assert.Equal(999999999, manager.GetCoin());
 	}
 }

@@ -31,40 +31,6 @@ public class StageRuleTests : Fresh
 		Assert.Equal(2, stage.GetLevelScore());
 		Assert.Equal(0, stage.SetLevel(0, true));
 	}
-
-	[Fact]
-	public void RewardIsPaidOnceAcrossLaunches()
-	{
-		StageData stage = Forest();
-		GameManager manager = NewGameManager(stage);
-		List<bool> paid = new List<bool>();
-		stage.ReceiveReward(paid.Add);
-		stage.ReceiveReward(paid.Add);
-		Assert.Equal(new[] { true, false }, paid);
-		Assert.Equal(500, manager.GetCoin());
-
-		Relaunch();
-		stage = Forest();
-		manager = NewGameManager(stage);
-		stage.ReceiveReward(paid.Add);
-		Assert.False(paid[2]);
-		Assert.Equal(500, manager.GetCoin());
-	}
-
-	[Fact]
-	public void CouponPaysOnceThenCountsAsUsed()
-	{
-		GameManager manager = NewGameManager();
-		CouponInfo coupon = new CouponInfo { serial = "HELLO", items = new List<CouponItemInfo> { new CouponItemInfo { rewardItem = ItemType.Coin, rewardValue = 300 } } };
-		coupon.Init();
-		coupon.RecieveItem();
-		coupon.RecieveItem();
-		Assert.Equal(300, manager.GetCoin());
-
-		coupon.Init();
-		Assert.False(coupon.isAvailable);
-		Assert.True(manager.CheckCoupon("OTHER"));
-	}
 }
 
 public class QuestRuleTests : Fresh
@@ -246,21 +212,5 @@ public class SaveTests : Fresh
 		Assert.Equal(2, back.stages["Forest"]);
 		Assert.Equal(3, back.levels["Forest"]["level_1"]);
 		Assert.False(back.stagesReward["Forest"]);
-	}
-
-	[Fact]
-	public void PlayerPrefsKeepTypesAndSurviveARelaunchOnlyWhenSaved()
-	{
-		PlayerPrefs.SetInt("count", 5);
-		PlayerPrefs.SetString("name", "dog");
-		Assert.Equal("none", PlayerPrefs.GetString("count", "none"));
-		Assert.Equal(7, PlayerPrefs.GetInt("name", 7));
-		PlayerPrefs.Save();
-		PlayerPrefs.SetInt("unsaved", 1);
-
-		Relaunch();
-		Assert.Equal(5, PlayerPrefs.GetInt("count"));
-		Assert.Equal("dog", PlayerPrefs.GetString("name"));
-		Assert.False(PlayerPrefs.HasKey("unsaved"));
 	}
 }

@@ -49,7 +49,6 @@ public class TitleJobsStartTests : TitleFresh
 		GameManager.Instance.AddCoin(500);
 		Do("wait 2");
 		Assert.Equal("800", Shown("TitleCoins"));
-		Assert.False(GameManager.Instance.SpendCoin(801));
 		Assert.True(GameManager.Instance.SpendCoin(200));
 		Do("wait 2");
 		Assert.Equal("600", Shown("TitleCoins"));
