@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Globalization;
 using AOT;
 using System.Runtime.CompilerServices;
 using Nex8Tracking.Internal.Serialize;
@@ -28,7 +29,7 @@ namespace Nex8Tracking {
     public void StartSession() { this.IMPL.StartSession(); }
     public void EndSession() { this.IMPL.EndSession(); }
     /// <summary>
-    /// An empty list serialises to an empty string, not "[]".
+    /// An empty list serialises to "[]".
     /// </summary>
     public void DisplayedItems(List<Item> items) { this.IMPL.DisplayedItems(ToJsonObjectArray(items).ToJsonString()); }
     public void AddedToShippingCart(List<Item> items) { this.IMPL.AddedToShippingCart(ToJsonObjectArray(items).ToJsonString()); }
@@ -205,8 +206,8 @@ namespace Nex8Tracking {
       }
 
       /// <summary>
-      /// No keys gives an empty string, not "{}". Numbers are written bare, strings in quotes, and
-      /// nested serialisers inline.
+      /// No keys gives an empty string, not "{}". Numbers are written bare in the invariant culture,
+      /// strings escaped in quotes (null as ""), and nested serialisers inline.
       /// </summary>
       public String ToJsonString() {
         if (keyValuePairs.Count == 0) {
@@ -223,9 +224,19 @@ namespace Nex8Tracking {
 
           object value = kv.Value;
           if (IsNumericValue(value)) {
-            sb.Append(value);
-          } else if (value is string) {
-            sb.Append("\"" + value + "\"");
+            sb.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
+          } else if (value is string || value == null) {
+            sb.Append("\"");
+            foreach (char c in Convert.ToString(value)) {
+              if (c == '"' || c == '\\') {
+                sb.Append('\\').Append(c);
+              } else if (c < ' ') {
+                sb.Append("\\u").Append(((int) c).ToString("x4"));
+              } else {
+                sb.Append(c);
+              }
+            }
+            sb.Append("\"");
           } else if (value is IJsonSerializer) {
             sb.Append((value as IJsonSerializer).ToJsonString());
           }
@@ -250,11 +261,11 @@ namespace Nex8Tracking {
       internal JsonObjectArray(List<JsonObject> list) : base(list) {}
 
       /// <summary>
-      /// An empty collection gives an empty string, not "[]".
+      /// An empty collection gives "[]".
       /// </summary>
       public String ToJsonString() {
         if (this.Count == 0) {
-          return string.Empty;
+          return "[]";
         }
 
         StringBuilder sb = new StringBuilder();
@@ -273,7 +284,12 @@ namespace Nex8Tracking {
   namespace Internal.Native {
     class TrackingInterfaceFactory {
       internal static ITracking CreateTrackingInterface() {
-        return new Android.AndroidTracking();
+        if (Application.platform == RuntimePlatform.IPhonePlayer) {
+          return new IOS.IOSTracking();
+        } else if (Application.platform == RuntimePlatform.Android) {
+          return new Android.AndroidTracking();
+        }
+        return new Stub();
       }
 
       class Stub : ITracking {

@@ -288,6 +288,27 @@ public class AnalyticsJobTests : GameJob
 
 		Assert.Contains("Nex8: EndSession", Logged(() => Commands.Do("quit")));
 	}
+
+	[Fact]
+	public void ABoughtItemIsSentAsValidJsonWhateverItsTextAndTheLocale()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		string log;
+		try
+		{
+			Nex8Tracking.Item item = new Nex8Tracking.Item.Builder().SetName("Big \"Gold\" C:\\pack").SetUnitPrice(1.5).Build();
+			log = Logged(() => Nex8Tracking.Tracker.Instance.BoughtItems("order-1", 1.5, 0, 0, 0, new List<Nex8Tracking.Item> { item }));
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+		LitJson.JsonData bought = LitJson.JsonMapper.ToObject(log.Substring(log.IndexOf('{')).Trim());
+		Assert.Equal(1.5, (double)bought["ez"]);
+		Assert.Equal("Big \"Gold\" C:\\pack", (string)bought["items"][0]["en"]);
+		Assert.Equal(1.5, (double)bought["items"][0]["eup"]);
+	}
 }
 
 public class LanguageTableJobTests : GameJob
