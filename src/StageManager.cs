@@ -376,8 +376,8 @@ public class StageManager : MonoBehaviour {
                 }
             }
 
-            // isHidden is cleared here, before the StageInfo check below, so that check always
-            // sees it as false.
+            // isHidden is cleared here, so the StageInfo check below tells the hidden level by the
+            // stage itself.
             if (isHidden)
             {
                 stage = hiddenLevel;
@@ -426,7 +426,7 @@ public class StageManager : MonoBehaviour {
 
         if (stageInfo != null)
         {
-            if (!isPreview && !isHidden)
+            if (!isPreview && stage != hiddenLevel)
             {
                 Debug.Log(string.Format("Current Level : {0}, Hidden Level : {1}", currentLevel - 1, hiddenIndex));
 

@@ -150,6 +150,16 @@ public class HiddenJobTests : GameJob
 	}
 
 	[Fact]
+	public void TheHiddenLevelOffersNoHiddenEntranceAgain()
+	{
+		LaunchWith(("Hidden Stage", 0), ("Hidden Level", 0), ("Free Coins", DateTime.Now.AddHours(1).ToString()));
+		PlayLevel();
+		LongJump();
+		Do("click HiddenCloseButton", "wait 1");
+		Assert.False(GameObject.Find("Stage_Hidden").GetComponent<StageInfo>().isHidden);
+	}
+
+	[Fact]
 	public void APetMetInALevelIsGivenWhenTheRunEnds()
 	{
 		LaunchWith(("Forest_level", 1));
