@@ -162,6 +162,7 @@ public class StageButton : MonoBehaviour, ISelectHandler
                 {
                     textState.text = "TOP";             
                     textState.alignment = TextAnchor.MiddleLeft;
+                    textState.gameObject.SetActive(true);
                 }
                 if (textPrecentage != null)
                 {
@@ -176,6 +177,7 @@ public class StageButton : MonoBehaviour, ISelectHandler
                 {
                     textState.text = "CLEARED";
                     textState.alignment = TextAnchor.MiddleCenter;
+                    textState.gameObject.SetActive(true);
                 }
                 if (textPrecentage != null)
                 {
@@ -313,13 +315,13 @@ public class StageButton : MonoBehaviour, ISelectHandler
             yield break;
         }
 
+        isAnimation = true;
+
         // A random delay between minDelay and maxDelay staggers the animations across buttons.
         yield return new WaitForSeconds(Random.Range(minDelay, maxDelay));
 
         if (nonclearAnimation != null)
         {
-            isAnimation = true;
-
             nonclearAnimation.gameObject.SetActive(true);
 
             while (nonclearAnimation.isPlaying)
