@@ -111,8 +111,8 @@ public class StageMenu : MonoBehaviour ,ISelectHandler
 				}
 			}
 
-			// Chains the buttons left and right; the ends have no neighbour on the outside. Needs
-			// at least two items, because index 0 reads selectables[1].
+			// Chains the buttons left and right; the ends have no neighbour on the outside, and a
+			// single button has none.
 			Navigation nav = new Navigation();
 			for (int i = 0; i < selectables.Count; ++i)
 			{
@@ -121,7 +121,7 @@ public class StageMenu : MonoBehaviour ,ISelectHandler
 				if (i == 0)
 				{
 					nav.selectOnLeft = null;
-					nav.selectOnRight = selectables[i + 1];
+					nav.selectOnRight = (selectables.Count > 1) ? selectables[i + 1] : null;
 				}
 				else if (i == (selectables.Count - 1))
 				{
