@@ -110,7 +110,7 @@ public class StageLevelItemUI : MonoBehaviour
         // 버튼 가이드
         if (buttonImage != null)
         {
-            if (isSelected)
+            if (isLock == false && isSelected)
             {
                 if (selectedButtonSprite != null)
                 {
@@ -119,7 +119,7 @@ public class StageLevelItemUI : MonoBehaviour
             }
             else if (isLock)
             {
-                if (selectedButtonSprite != null)
+                if (lockButtonSprite != null)
                 {
                     buttonImage.sprite = lockButtonSprite;
                 }
@@ -133,7 +133,7 @@ public class StageLevelItemUI : MonoBehaviour
             }
             else
             {
-                if (lockButtonSprite != null)
+                if (clearButtonSprite != null)
                 {
                     buttonImage.sprite = clearButtonSprite;
                 }
@@ -232,7 +232,7 @@ public class StageLevelItemUI : MonoBehaviour
         {
             if (isLock)
             {
-                if (selectedButtonSprite != null)
+                if (lockButtonSprite != null)
                 {
                     buttonImage.sprite = lockButtonSprite;
                 }
@@ -246,7 +246,7 @@ public class StageLevelItemUI : MonoBehaviour
             }
             else
             {
-                if (lockButtonSprite != null)
+                if (clearButtonSprite != null)
                 {
                     buttonImage.sprite = clearButtonSprite;
                 }
@@ -321,7 +321,7 @@ public class StageLevelItemUI : MonoBehaviour
             }
             else if (isLock)
             {
-                if (selectedButtonSprite != null)
+                if (lockButtonSprite != null)
                 {
                     buttonImage.sprite = lockButtonSprite;
                 }
@@ -335,7 +335,7 @@ public class StageLevelItemUI : MonoBehaviour
             }
             else
             {
-                if (lockButtonSprite != null)
+                if (clearButtonSprite != null)
                 {
                     buttonImage.sprite = clearButtonSprite;
                 }
