@@ -835,6 +835,7 @@ public class GameUI : MonoBehaviour
 			}
 			coinValue = value;
 		}
+		afterCoin = coinValue;
 		if (textCoins != null) {
 			textCoins.text = coinValue.ToString ();
 		}
