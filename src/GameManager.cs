@@ -62,6 +62,7 @@ public class GameManager : MonoBehaviour
         
     private string[] usedCoupon;
     private bool isRestoreStage = false;
+    private int restoreConsumeCount = 0;
     private bool isNoADs = false;
     private bool isNoPush = false;
     private AudioSource audioSource;
@@ -1691,7 +1692,7 @@ public class GameManager : MonoBehaviour
             for (int i = 0; i < nonSku.Length; i++)
             {
                 // Only the no-ads SKU is matched by Contains; character SKUs must match exactly.
-                if (string.IsNullOrEmpty(NoADsSKU.getSKU()) == false && nonSku[i].Contains(NoADsSKU.getSKU()))
+                if (NoADsSKU != null && string.IsNullOrEmpty(NoADsSKU.getSKU()) == false && nonSku[i].Contains(NoADsSKU.getSKU()))
                 {
                     // No Ads 상품
                     SetNoADs();
@@ -1700,16 +1701,23 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
-                    animalData.Find(a => a.iapSKU.getSKU().Equals(nonSku[i])).BuyAnimal();
+                    // A character with no store id is skipped, as is a SKU that matches no character.
+                    AnimalData animal = animalData.Find(a => a.iapSKU != null && a.iapSKU.getSKU().Equals(nonSku[i]));
+                    if (animal != null)
+                        animal.BuyAnimal();
                 }
             }
         }
         if (consumeSku != null && consumeSku.Length > 0)
         {
-            iapManager.completeIAPCallback += RestoreGoldResult;
-            iapManager.failedIAPCallback += RestoreGoldResult;
             // Consumable items left over are consumed, and each completion credits its gold pack
-            // through RestoreGoldResult.
+            // through RestoreGoldResult; a failed consume credits nothing. The handlers are held
+            // once, until every consume has answered.
+            restoreConsumeCount = consumeSku.Length;
+            iapManager.completeIAPCallback -= RestoreGoldResult;
+            iapManager.completeIAPCallback += RestoreGoldResult;
+            iapManager.failedIAPCallback -= RestoreGoldDone;
+            iapManager.failedIAPCallback += RestoreGoldDone;
             iapManager.ConsumeProducts(consumeSku);
         }
         HideProgress();
@@ -1721,6 +1729,17 @@ public class GameManager : MonoBehaviour
         BuyGoldData nowGold = goldData.Find(a => a.iapSKU.getSKU().Equals(sku));
         if (nowGold != null)
             AddCoin(nowGold.value);
+        RestoreGoldDone(sku);
+    }
+
+    public void RestoreGoldDone(string sku)
+    {
+        // After the last consume answers, later purchases are no longer credited here.
+        if (--restoreConsumeCount <= 0)
+        {
+            iapManager.completeIAPCallback -= RestoreGoldResult;
+            iapManager.failedIAPCallback -= RestoreGoldDone;
+        }
     }
 
     public void RestoreFailed(string sku)

@@ -246,6 +246,40 @@ public class PopupStoreTests : PopupFresh
 		Assert.False(GameManager.Instance.IsNoADs);
 		Assert.False(PlayerPrefs.HasKey("NoADs"));
 	}
+
+	/// <summary>The store's answer to a restore, given by the test itself: the stand-in never finds anything.</summary>
+	static void RestoreFound(string[] nonConsumables, string[] consumables)
+	{
+		GameManager.Instance.iapManager.restoreIAPCallback(nonConsumables, consumables);
+	}
+
+	[Fact]
+	public void ARestoredGoldPackWhoseConsumeFailsPaysNothingAndLeavesNoHandlerForLaterPurchases()
+	{
+		Title();
+		string log = Logged(() =>
+		{
+			RestoreFound(null, new[] { "gold_1000" });
+			RestoreFound(null, new[] { "gold_5000" });
+			Do("wait 1");
+		});
+		Assert.Contains("IAP: nothing paid to consume for gold_5000", log);
+		Assert.Equal(0, Coins);
+
+		// A later purchase completing is credited by its own button, not by the restore.
+		GameManager.Instance.iapManager.completeIAPCallback?.Invoke("gold_1000");
+		Assert.Equal(0, Coins);
+	}
+
+	[Fact]
+	public void ARestoredSkuThatMatchesNoDogOrADogWithNoStoreIdIsSkippedAndTheProgressHides()
+	{
+		Title();
+		GameManager.Instance.animalData[0].iapSKU = null;
+		GameManager.Instance.ShowProgress();
+		RestoreFound(new[] { "dog_retired" }, null);
+		Assert.Null(Shown("ProgressText"));
+	}
 }
 
 public class PopupOfferwallTests : PopupFresh
