@@ -51,7 +51,9 @@ public class CouponResultUI : MonoBehaviour {
 							if(info.items[i].rewardItem == ItemType.Coin) {
 								itemUI[i].icon.sprite = GameManager.Instance.iconGold;
 							} else if(info.items[i].rewardItem == ItemType.Animal) {
-								itemUI[i].icon.sprite = GameManager.Instance.GetAnimalData(info.items[i].rewardValue).icon;
+								// A pet that no longer exists shows no icon; RecieveItem skips it too.
+								AnimalData animal = GameManager.Instance.GetAnimalData(info.items[i].rewardValue);
+								itemUI[i].icon.sprite = animal != null ? animal.icon : null;
 							}
 							
 							// A coin count of 1 or less shows no number; a pet's value is its index.

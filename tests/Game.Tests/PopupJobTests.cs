@@ -194,6 +194,27 @@ public class PopupCouponTests : PopupFresh
 		Assert.Equal("", Shown("CouponItem1Count"));
 		Assert.Equal("x100", Shown("CouponItem2Count"));
 	}
+
+	[Fact]
+	public void ACodeWhosePetIsNoLongerInTheGameStillShowsAndPaysItsCoins()
+	{
+		Title();
+		Do("click CouponButton");
+		UnityEngine.Object.FindObjectOfType<CouponUI>().coupons.Add(new CouponInfo
+		{
+			serial = "OLDFRIEND",
+			items = new System.Collections.Generic.List<CouponItemInfo>
+			{
+				new CouponItemInfo { rewardItem = ItemType.Animal, rewardValue = 9 },
+				new CouponItemInfo { rewardItem = ItemType.Coin, rewardValue = 100 },
+			},
+		});
+		Do("type CouponInput OLDFRIEND");
+		Assert.Equal("Coupon accepted! You get:", Shown("CouponResultText"));
+		Assert.Equal("x100", Shown("CouponItem2Count"));
+		Do("click CouponOK");
+		Assert.Equal(100, Coins);
+	}
 }
 
 public class PopupTitleAdsTests : PopupFresh
