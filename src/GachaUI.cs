@@ -290,6 +290,13 @@ public class GachaUI : MonoBehaviour {
 	
 	public void OneMore()
 	{
+		// Refuses while a draw is running, as StartGacha does, so a second tap cannot spend coins
+		// twice.
+		if(isGacha)
+		{
+			return;
+		}
+		
 		if(previewObj != null)
 			Destroy(previewObj);
 		
