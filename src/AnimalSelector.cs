@@ -171,8 +171,7 @@ public class AnimalSelector : MonoBehaviour, IBeginDragHandler, IEndDragHandler 
 		});
 
 		for(int i=0; i<this.items.Length; i++) {
-			// Items without a preview stay null, and later code that reads items by index expects
-			// every slot to be filled.
+			// Items without a preview stay null; later code that reads items by index skips them.
 			if(animalDatas[i].preview != null) {
 				items[i] = Instantiate(animalDatas[i].preview) as GameObject;
 				items[i].transform.SetParent(contentRect, false);
@@ -223,6 +222,10 @@ public class AnimalSelector : MonoBehaviour, IBeginDragHandler, IEndDragHandler 
 		
 		if(this.items != null) {
 			for(int i=0; i<this.items.Length; i++) {
+				// A character without a preview has no slot object.
+				if(items[i] == null) {
+					continue;
+				}
 				AnimalUI animalUI = items[i].GetComponent<AnimalUI>();
 				// animalDatas is sorted, so ownership is read back through the master list index
 				// rather than by position.
@@ -300,7 +303,7 @@ public class AnimalSelector : MonoBehaviour, IBeginDragHandler, IEndDragHandler 
 	/// then brings the new one forward and enlarges it.
 	/// </summary>
 	private void ChangeIndex() {
-		if(items != null && items.Length > selectIndex) {
+		if(items != null && items.Length > selectIndex && items[selectIndex] != null) {
 			Vector3 pos = this.items[selectIndex].transform.localPosition;
 			pos.z = 200.0f;
 			this.items[selectIndex].transform.localPosition = pos;
@@ -310,7 +313,7 @@ public class AnimalSelector : MonoBehaviour, IBeginDragHandler, IEndDragHandler 
 		this.selectIndex = this.targetIndex;
 		animalData = GameManager.Instance.GetAnimalData(OriginalSelectIndex(animalDatas[selectIndex]));
 		
-		if(items != null && items.Length > selectIndex) {
+		if(items != null && items.Length > selectIndex && items[selectIndex] != null) {
 			Vector3 pos = this.items[selectIndex].transform.localPosition;
 			pos.z = 0.0f;
 			this.items[selectIndex].transform.localPosition = pos;
@@ -392,7 +395,7 @@ public class AnimalSelector : MonoBehaviour, IBeginDragHandler, IEndDragHandler 
 
 	private void CheckItem(int index) {
 		AnimalData animal = GameManager.Instance.GetAnimalData(index);
-		if(animal != null && items.Length > index) {
+		if(animal != null && items.Length > index && items[index] != null) {
 			bool isHas = animal.status > 0;
 			MeshRenderer meshRenderer = items[index].GetComponent<MeshRenderer>();
 			if(meshRenderer != null && meshRenderer.material != null) {
