@@ -230,7 +230,7 @@ public class QuestManager : MonoBehaviour {
 		if(selectedQuest!=null) {
 			for(int i=0; i<selectedQuest.Length; ++i) {
 				//最後のクエストは2クリアで判定する
-				if(selectedQuest.Length-1 > i && !selectedQuest[i].isReward && selectedQuest[i].countValue <= selectedQuest[i].value) {
+				if(selectedQuest.Length-1 > i && selectedQuest[i] != null && !selectedQuest[i].isReward && selectedQuest[i].countValue <= selectedQuest[i].value) {
 					count++;
 				}
 			}

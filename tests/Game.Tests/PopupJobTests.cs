@@ -104,6 +104,18 @@ public class PopupQuestTests : PopupFresh
 		Do("click QuestClose", "wait 1");
 		Assert.Null(Shown("QuestNoticeText"));
 	}
+
+	[Fact]
+	public void ASavedQuestThatNoLongerExistsLeavesTheBadgeAndListWorking()
+	{
+		PlayerPrefs.SetString("SelectedQuests", "100:299:300");
+		PlayerPrefs.SetString("Quest0Detail", "5:0");
+		Title();
+		Assert.Equal("1 reward(s) ready", Shown("QuestNoticeText"));
+		Do("click QuestButton", "wait 1");
+		Assert.Equal("Jump 5 times (5/5)", Shown("Quest1Text"));
+		Assert.Null(Shown("QuestNoticeText"));
+	}
 }
 
 public class PopupGachaTests : PopupFresh
