@@ -156,14 +156,14 @@ public class QuestManager : MonoBehaviour {
 				}
 				Debug.Log(i + " orderList : " + orderList.Count);
 
-				if(orderList != null) {
+				if(orderList.Count > 0) {
 					// The previous pick is passed on, so slot 1 may be kept from reusing slot 0's
 					// index.
 					index = MyUtils.RandomNumber(0, orderList.Count, index);				
 					selectedQuest[i] = orderList[index];
 				} else {
 					index = MyUtils.RandomNumber(0, normalQuests.Count, index);
-					selectedQuest[i] = specialQuest[index];
+					selectedQuest[i] = normalQuests[index];
 				}
 			} else {
 				index = UnityEngine.Random.Range(0, specialQuest.Count);

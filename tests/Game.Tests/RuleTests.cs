@@ -75,6 +75,19 @@ public class QuestRuleTests : Fresh
 		Assert.Equal(2, quests.GetQuest(0).value);
 		Assert.Equal(1, quests.GetQuest(1).value);
 	}
+
+	[Fact]
+	public void ASlotWithNoQuestOpenYetForTheStageStillGetsANormalQuestThatIsKept()
+	{
+		Start();
+		quests.normalQuests[1].LimitStage = 2;
+		quests.UpdateQuest();
+		Assert.Equal("200", quests.GetQuest(1).id);
+
+		Relaunch();
+		Start();
+		Assert.Equal("200", quests.GetQuest(1).id);
+	}
 }
 
 public class MyUtilsTests
