@@ -266,7 +266,7 @@ public class TitleManager : MonoBehaviour
         // 評価
         if (isReview == true){
 			ModalPanel modalPanel = ModalPanel.Instance ();
-			if (modalPanel != null) {
+			if (modalPanel != null && modalPanel.isModalView == false) {
 				ReviewDetail.button1Details.action = delegate() {
 					Rate ();
 					GameManager.Instance.SetReviewState(false);

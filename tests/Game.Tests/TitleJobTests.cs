@@ -159,6 +159,26 @@ public class TitleJobsStageClearTests : TitleFresh
 		Assert.Equal(coins + 500, GameManager.Instance.GetCoin());
 		Assert.Null(Shown("ModalQuestion"));
 	}
+
+	[Fact]
+	public void OnATvTheReviewPromptKeepsTheFocusTheRemoteMovesTo()
+	{
+		Environment.SetEnvironmentVariable("DEVICE_TV", "1");
+		try
+		{
+			Seed(("Beach_level", 9), ("Forest_level", 10), ("Current Stage", 1));
+			Launch();
+			Do("click PlayButton", "wait 1", "click MapPlay", "wait 2.6", "press Submit", "wait 1", "release Submit", "wait 12");
+			Do("click ClearTitleButton", "wait 3", "click OpenStageClose", "wait 1");
+			Assert.Equal("ModalButton2", Shown("TitleSelection"));
+			Do("select ModalButton1", "wait 0.5");
+			Assert.Equal("ModalButton1", Shown("TitleSelection"));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("DEVICE_TV", null);
+		}
+	}
 }
 
 public class TitleJobsSettingTests : TitleFresh
