@@ -20,6 +20,8 @@ public class GameManagerUI : MonoBehaviour {
 	/// </summary>
 	public void ShowProgress(float cancelTime = 0, System.Action cancel = null)
 	{
+		// An earlier timeout is stopped, so it cannot run this call's cancel or hide early.
+		StopCoroutine("CheckProgress");
 		progressCallback = cancel;
 		
 		if(progress != null)

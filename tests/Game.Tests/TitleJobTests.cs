@@ -260,6 +260,21 @@ public class TitleJobsDeviceTests : TitleFresh
 	}
 
 	[Fact]
+	public void AProgressShownAgainWaitsItsOwnTimeoutBeforeItHidesAndCancels()
+	{
+		LaunchWith();
+		int first = 0, second = 0;
+		GameManager.Instance.ShowProgress(10f, () => first++);
+		Engine.Run(5f);
+		GameManager.Instance.ShowProgress(10f, () => second++);
+		Engine.Run(6f);
+		Assert.True(GameManager.Instance.IsProgress);
+		Engine.Run(5f);
+		Assert.False(GameManager.Instance.IsProgress);
+		Assert.Equal((0, 1), (first, second));
+	}
+
+	[Fact]
 	public void WideScreenBarsTakeTheSelectedStageColour()
 	{
 		Environment.SetEnvironmentVariable("SCREEN_SIZE", "2340x1080");
