@@ -50,9 +50,9 @@ public class PopupSelect : MonoBehaviour {
 
 			// Focus only goes back to a control that is active and interactable; closeSubSelect is
 			// the fallback.
-			if(closeSelect != null && closeSelect.gameObject.activeSelf && closeSelect.interactable) {
+			if(closeSelect != null && closeSelect.gameObject.activeInHierarchy && closeSelect.interactable) {
 				closeSelect.Select();
-			} else if(closeSubSelect != null && closeSubSelect.gameObject.activeSelf && closeSubSelect.interactable) {
+			} else if(closeSubSelect != null && closeSubSelect.gameObject.activeInHierarchy && closeSubSelect.interactable) {
 				closeSubSelect.Select();
 			}
 		}

@@ -324,4 +324,22 @@ public class TitleJobsDeviceTests : TitleFresh
 			Environment.SetEnvironmentVariable("DEVICE_TV", null);
 		}
 	}
+
+	[Fact]
+	public void OnATvClosingTheCouponWithItsResultUpGivesTheFocusBackToTheCouponButton()
+	{
+		Environment.SetEnvironmentVariable("DEVICE_TV", "1");
+		try
+		{
+			Launch();
+			Do("click TutorialClose", "wait 1", "select CouponButton", "click CouponButton", "wait 1", "type CouponInput WELCOME500", "wait 1");
+			Assert.Equal("CouponOK", Shown("TitleSelection"));
+			Do("click CouponClose", "wait 1");
+			Assert.Equal("CouponButton", Shown("TitleSelection"));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("DEVICE_TV", null);
+		}
+	}
 }
