@@ -37,7 +37,7 @@ public class TitleSprite : MonoBehaviour {
 			image = GetComponent<Image>();
 		}
 
-		if (image != null)
+		if (image != null && Localization.Instance != null)
 		{
 			string languageCode = Localization.Instance.GetSelectLanguage();
 

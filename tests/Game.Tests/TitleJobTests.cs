@@ -204,6 +204,14 @@ public class TitleJobsSettingTests : TitleFresh
 	}
 
 	[Fact]
+	public void TitleArtShownBeforeTheLanguageTableExistsDoesNotFail()
+	{
+		GameObject art = new GameObject("TitleArt");
+		art.AddComponent<UnityEngine.UI.Image>();
+		Assert.DoesNotContain("Exception", Logged(() => art.AddComponent<TitleSprite>()));
+	}
+
+	[Fact]
 	public void SignedOutInSettingsTheLeaderboardSignsInAgain()
 	{
 		Seed();
