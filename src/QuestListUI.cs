@@ -148,7 +148,7 @@ public class QuestListUI : MonoBehaviour
                 {
                     if (rewardButtons[i].interactable)
                     {
-                        tempNav.mode = Navigation.Mode.Vertical;
+                        tempNav.mode = Navigation.Mode.Explicit;
                         tempNav.selectOnUp = null;
                         tempNav.selectOnDown = null;
 
@@ -239,7 +239,7 @@ public class QuestListUI : MonoBehaviour
 
                 if (lastRewardButton != null)
                 {
-                    tempNav.mode = Navigation.Mode.Vertical;
+                    tempNav.mode = Navigation.Mode.Explicit;
                     tempNav.selectOnUp = lastRewardButton;
                 }
                 else
