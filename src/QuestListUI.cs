@@ -29,6 +29,7 @@ public class QuestListUI : MonoBehaviour
     }
     bool isNewQuest;
     bool isOpen;
+    bool isDialog;
     int completeCount;
 
     void Awake()
@@ -51,9 +52,11 @@ public class QuestListUI : MonoBehaviour
     {
         if (isOpen)
         {
-            // While the reward dialog is up, Escape belongs to the dialog and must not also close
-            // the list.
-            if (questDialogUI != null && questDialogUI.IsEnable)
+            // While the reward dialog is up, or it closed this frame on the same Escape, Escape
+            // belongs to the dialog and must not also close the list.
+            bool wasDialog = isDialog;
+            isDialog = questDialogUI != null && questDialogUI.IsEnable;
+            if (isDialog || wasDialog)
                 return;
 
             if (Input.GetKeyDown(KeyCode.Escape))
