@@ -1077,10 +1077,12 @@ public class TitleManager : MonoBehaviour
 			tapjoyCoin = PlayerPrefs.GetInt ("TapjoyGold", 0);
 			if (tapjoyCoin > 0) {
 				// コインに変換処理
+				// Kept here: another response may change tapjoyCoin before the press.
+				int pendingCoin = tapjoyCoin;
 				ModalPanel modalPanel = ModalPanel.Instance();
 				if (modalPanel != null) {
 					TapjoyDetail.button1Details.action = delegate () {
-						GameManager.Instance.AddCoin (tapjoyCoin);
+						GameManager.Instance.AddCoin (pendingCoin);
 						
 						PlayerPrefs.SetInt ("TapjoyGold", 0);
 						PlayerPrefs.Save ();
