@@ -226,6 +226,9 @@ public class StageInfo : MonoBehaviour {
 			}
 
 			yield return StartCoroutine ("PlayAnimation", endClip.name);
+		} else if (callback != null) {
+			callback ();
+			callback = null;
 		}
 
 		// A restart skips the hand-over; the caller is expected to handle it, e.g. through the

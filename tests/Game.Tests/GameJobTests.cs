@@ -105,6 +105,20 @@ public class FailJobTests : GameJob
 	}
 
 	[Fact]
+	public void RestartReloadsALevelThatHasNoEndClip()
+	{
+		LaunchWith();
+		PlayLevel();
+		Do("wait 2.25");
+		Assert.Equal("Failed!", Shown("FailTitle"));
+		UnityEngine.Object.FindObjectOfType<StageInfo>().endClip = null;
+
+		Do("click RestartButton", "wait 2.95");
+		LongJump();
+		Assert.Equal("2", Shown("LevelText"));
+	}
+
+	[Fact]
 	public void PausesByButtonEscapeOrBackgroundResumesAfterACountAndEscapeLeavesTheFailScreenForTheTitle()
 	{
 		LaunchWith();
