@@ -394,10 +394,10 @@ public class StageInfo : MonoBehaviour {
 			if (StarPrefab != null && coinPoints != null) {
 				GameObject itemObj = null;
 
-				// Stars need at least three spots past the coins; they start at itemCount + 1, so
-				// they may land on points already holding a bonus coin.
+				// Stars need at least three spots past the coins; they start at itemCount, so they
+				// may land on points already holding a bonus coin.
 				if (coinPoints.Count - itemCount >= 3) {
-					int[] starIds = MyUtils.RandomNumbers (itemCount + 1, coinPoints.Count, 3);
+					int[] starIds = MyUtils.RandomNumbers (itemCount, coinPoints.Count, 3);
 
 					if (items == null)
 						items = new List<GameObject> ();

@@ -60,6 +60,20 @@ public class RunLevelJobTests : GameJob
 		Assert.NotNull(GameObject.Find("ClearCapture").GetComponent<RawImage>().texture);
 		Assert.True(File.Exists(Path.Combine(SaveFolder, "Screenshot.png")));
 	}
+
+	[Fact]
+	public void ThreeStarsArePlacedWhenExactlyThreePointsFollowTheCoins()
+	{
+		LaunchWith();
+		Do("click PlayButton", "wait 1", "click MapPlay", "wait 1");
+		StageInfo level = GameObject.Find("Stage_1").GetComponent<StageInfo>();
+		level.minCoin = level.maxCoin = level.coinPoints.Count - 3;
+
+		Do("wait 1.75");
+		Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<StarInfo>().Length);
+		LongJump();
+		Assert.Equal(3, Saved("Forest_level_0"));
+	}
 }
 
 public class FailJobTests : GameJob
