@@ -76,8 +76,8 @@ public class PlayerInfo : MonoBehaviour {
 
 		isGround = true;
 
-		// Started by string name so StopCoroutine("CheckControl") can find it; MatchStart starts a
-		// second copy if this one is still running.
+		// Started by string name so StopCoroutine("CheckControl") can find it; MatchStart stops this
+		// one before starting it again.
 		StartCoroutine("CheckControl");
 	}
 
@@ -206,6 +206,7 @@ public class PlayerInfo : MonoBehaviour {
 	}
 
 	public void MatchStart() {
+		StopCoroutine("CheckControl");
 		StartCoroutine("CheckControl");
 	}
 

@@ -74,6 +74,22 @@ public class RunLevelJobTests : GameJob
 		LongJump();
 		Assert.Equal(3, Saved("Forest_level_0"));
 	}
+
+	[Fact]
+	public void MatchStartKeepsTheWalkingSpeed()
+	{
+		LaunchWith();
+		Do("click PlayButton", "wait 1", "click MapPlay", "wait 1.9");
+		PlayerInfo pet = UnityEngine.Object.FindObjectOfType<PlayerInfo>();
+		float start = pet.transform.position.z;
+		Do("wait 0.3");
+		float walked = pet.transform.position.z - start;
+		Assert.True(walked > 0.5f);
+
+		pet.MatchStart();
+		Do("wait 0.3");
+		Assert.InRange(pet.transform.position.z - start, 2 * walked - 0.1f, 2 * walked + 0.1f);
+	}
 }
 
 public class FailJobTests : GameJob
