@@ -30,11 +30,12 @@ public class HiddenAnimal : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        // A trigger touch only hides the object; the unlock goes through GetHidden on collision.
+        // A trigger touch gives the animal as a collision does.
         if (!isTrigger && other.tag.Equals("Player"))
         {
             isTrigger = true;
 
+            StageManager.Instance.GetHidden(animalIndex);
             gameObject.SetActive(false);
         }
     }

@@ -216,6 +216,17 @@ public class HiddenJobTests : GameJob
 		Assert.Equal(1, Saved("animal_Poodle"));
 		Assert.Equal("Failed!", Shown("FailTitle"));
 	}
+
+	[Fact]
+	public void APetWhoseColliderIsATriggerIsGivenToo()
+	{
+		LaunchWith(("Forest_level", 1));
+		Do("click PlayButton", "wait 1", "click MapPlay", "wait 1");
+		GameObject.Find("HiddenAnimal").GetComponent<BoxCollider>().isTrigger = true;
+
+		Do("wait 5.75");
+		Assert.Equal("Poodle", Shown("HiddenAnimalName"));
+	}
 }
 
 public class EndlessJobTests : GameJob
