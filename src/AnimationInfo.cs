@@ -84,6 +84,8 @@ public class AnimationInfo : MonoBehaviour {
 			if (animationTarget.GetClip(endClip.name) == null) {
 				animationTarget.AddClip(endClip, endClip.name);
 			}
+			Callback = _callback;
+			StopCoroutine("PlayAnimation");
 			StartCoroutine("PlayAnimation", endClip.name);
 		} else {
 			if(_callback != null) _callback();

@@ -227,3 +227,37 @@ public class SaveTests : Fresh
 		Assert.False(back.stagesReward["Forest"]);
 	}
 }
+
+public class AnimationRuleTests : Fresh
+{
+	static AnimationClip Clip(string name, float length)
+	{
+		return new AnimationClip { name = name, length = length };
+	}
+
+	[Fact]
+	public void EndCallsItsOwnCallbackAfterTheEndClipAndAutoDestroyWaitsForIt()
+	{
+		int ended = 0;
+		AnimationInfo info = new GameObject("Prop").AddComponent<AnimationInfo>();
+		info.endClip = Clip("out", 0.5f);
+		info.End(() => ended++);
+		Engine.Run(0.6f);
+		Assert.Equal(1, ended);
+
+		GameObject go = new GameObject("AutoProp");
+		info = go.AddComponent<AnimationInfo>();
+		info.startClip = Clip("in", 1f);
+		info.endClip = Clip("out", 0.5f);
+		info.isAutoDestory = true;
+		info.Begin();
+		Engine.Run(0.5f);
+		info.End(() => ended++);
+		Engine.Run(0.1f);
+		Assert.True(go != null);
+		Assert.Equal(1, ended);
+		Engine.Run(0.5f);
+		Assert.Equal(2, ended);
+		Assert.True(go == null);
+	}
+}
