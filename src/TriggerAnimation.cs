@@ -60,6 +60,7 @@ public class TriggerAnimation : RandomTransform
 	public void Begin(System.Action _callback = null)
 	{
 		Callback = _callback;
+		isIdle = false;
 		InitAnimation();
 
 		if(targetTransform.animation != null && startClip != null)
@@ -119,6 +120,8 @@ public class TriggerAnimation : RandomTransform
 	{
 		Callback = _callback;
 		InitAnimation();
+		StopCoroutine("PlayAnimation");
+		StopCoroutine("PlayTween");
 		
 		if(targetTransform.animation != null && endClip != null)
 		{
@@ -181,7 +184,7 @@ public class TriggerAnimation : RandomTransform
 	{
 		if(_tween != null)
 		{
-			_tween.TweenStart();
+			_tween.Reset(true);
 			while(!_tween.IsComplete()) yield return null;
 
 			InitTransform();

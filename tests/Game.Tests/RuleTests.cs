@@ -260,4 +260,47 @@ public class AnimationRuleTests : Fresh
 		Assert.Equal(2, ended);
 		Assert.True(go == null);
 	}
+	static TriggerAnimation Trigger()
+	{
+		TriggerAnimation trigger = new GameObject("Trigger").AddComponent<TriggerAnimation>();
+		trigger.targetTransform = trigger.transform;
+		return trigger;
+	}
+
+	[Fact]
+	public void TriggerFinishWaitsForItsEndClipWhenItCutsTheStartClip()
+	{
+		TriggerAnimation trigger = Trigger();
+		trigger.startClip = Clip("in", 1f);
+		trigger.idleClip = Clip("idle", 1f);
+		trigger.endClip = Clip("out", 0.5f);
+		int finished = 0;
+		trigger.AnimationStart();
+		Engine.Run(0.5f);
+		trigger.Finish(() => finished++);
+		Engine.Run(0.1f);
+		Assert.Equal(0, finished);
+		Assert.True(trigger.animation.IsPlaying("out"));
+		Engine.Run(0.5f);
+		Assert.Equal(1, finished);
+	}
+
+	[Fact]
+	public void ATriggerStartTweenPlaysAgainOnTheNextStart()
+	{
+		TriggerAnimation trigger = Trigger();
+		trigger.startTween = trigger.gameObject.AddComponent<Tween>();
+		trigger.startTween.isAutoStart = false;
+		trigger.startTween.time = 0.5f;
+		int started = 0;
+		trigger.AnimationStart(() => started++);
+		Engine.Run(0.6f);
+		Assert.Equal(1, started);
+
+		trigger.AnimationStart(() => started++);
+		Engine.Run(0.1f);
+		Assert.Equal(1, started);
+		Engine.Run(0.5f);
+		Assert.Equal(2, started);
+	}
 }
