@@ -98,7 +98,6 @@ public class Tween : MonoBehaviour {
 
 
     private void Complete() {
-        Apply();
         isUpdate = false;
         isComplete = true;
 
@@ -108,6 +107,7 @@ public class Tween : MonoBehaviour {
         } else {
             percentage = 0f;
         }
+        Apply();
         isUpdate = false;
 
         //完了時の処理コールバック
