@@ -97,6 +97,9 @@ public class StageButton : MonoBehaviour, ISelectHandler
         GameManager.RestoreADsCallback -= CheckLock;
         GameManager.HiddenStageCallback -= HiddenStageCheck;
         GameManager.StageSelectCallback -= SelectStage;
+
+        // Going inactive stops the not-cleared animation's coroutine, so it no longer runs.
+        isAnimation = false;
     }
 
     /**
