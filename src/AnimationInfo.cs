@@ -74,8 +74,11 @@ public class AnimationInfo : MonoBehaviour {
 	}
 	
 	public void End(System.Action _callback = null) {
-		// Only the first End or Finish call has any effect.
-		if (isEnd) return;
+		// Only the first End or Finish call plays the end; a later one's callback runs when it is over.
+		if (isEnd) {
+			if (_callback != null && (endClip == null || !animationTarget.IsPlaying(endClip.name))) _callback();
+			return;
+		}
 		isEnd = true;
 		
 		InitAnimation();

@@ -260,6 +260,23 @@ public class AnimationRuleTests : Fresh
 		Assert.Equal(2, ended);
 		Assert.True(go == null);
 	}
+
+	[Fact]
+	public void AFinishAfterATriggerTouchEndedThePropStillCallsBack()
+	{
+		AnimationInfo info = new GameObject("Hurdle").AddComponent<AnimationInfo>();
+		info.endClip = Clip("out", 0.5f);
+		info.isTriggerMode = true;
+		GameObject player = new GameObject("Player") { tag = "Player" };
+		info.gameObject.SendMessage("OnTriggerEnter", player.AddComponent<BoxCollider>());
+		int finished = 0;
+		info.Finish(() => finished++);
+		Engine.Run(0.6f);
+		Assert.Equal(1, finished);
+		info.Finish(() => finished++);
+		Assert.Equal(2, finished);
+	}
+
 	static TriggerAnimation Trigger()
 	{
 		TriggerAnimation trigger = new GameObject("Trigger").AddComponent<TriggerAnimation>();
