@@ -74,7 +74,8 @@ public class AnimationInfo : MonoBehaviour {
 	}
 	
 	public void End(System.Action _callback = null) {
-		// Only the first End or Finish call plays the end; a later one's callback runs when it is over.
+		// Only the first End or Finish call plays the end. A later call's callback runs at once if the
+		// end is over; while it plays, Finish has already set Callback, which runs when it ends.
 		if (isEnd) {
 			if (_callback != null && (endClip == null || !animationTarget.IsPlaying(endClip.name))) _callback();
 			return;
