@@ -13,6 +13,20 @@ public abstract class TitleFresh : Fresh
 		Relaunch();
 		Launch();
 	}
+
+	/// <summary>Runs the steps on an Android TV (DEVICE_TV=1), then makes the device a phone again.</summary>
+	protected static void OnATv(Action steps)
+	{
+		Environment.SetEnvironmentVariable("DEVICE_TV", "1");
+		try
+		{
+			steps();
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("DEVICE_TV", null);
+		}
+	}
 }
 
 public class TitleJobsStartTests : TitleFresh
@@ -163,8 +177,7 @@ public class TitleJobsStageClearTests : TitleFresh
 	[Fact]
 	public void OnATvTheReviewPromptKeepsTheFocusTheRemoteMovesTo()
 	{
-		Environment.SetEnvironmentVariable("DEVICE_TV", "1");
-		try
+		OnATv(() =>
 		{
 			Seed(("Beach_level", 9), ("Forest_level", 10), ("Current Stage", 1));
 			Launch();
@@ -173,11 +186,7 @@ public class TitleJobsStageClearTests : TitleFresh
 			Assert.Equal("ModalButton2", Shown("TitleSelection"));
 			Do("select ModalButton1", "wait 0.5");
 			Assert.Equal("ModalButton1", Shown("TitleSelection"));
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("DEVICE_TV", null);
-		}
+		});
 	}
 }
 
@@ -308,8 +317,7 @@ public class TitleJobsDeviceTests : TitleFresh
 	[Fact]
 	public void TvFocusStartsOnPlayAndPopupsGiveItBack()
 	{
-		Environment.SetEnvironmentVariable("DEVICE_TV", "1");
-		try
+		OnATv(() =>
 		{
 			Launch();
 			Assert.Equal("TutorialClose", Shown("TitleSelection"));
@@ -326,28 +334,19 @@ public class TitleJobsDeviceTests : TitleFresh
 			Assert.Equal("Failed!", Shown("FailTitle"));
 			Assert.DoesNotContain("interstitial shown", Logged("click ReviveAdButton", "wait 0.1"));
 			Assert.Equal("3", Shown("PauseCount"));
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("DEVICE_TV", null);
-		}
+		});
 	}
 
 	[Fact]
 	public void OnATvClosingTheCouponWithItsResultUpGivesTheFocusBackToTheCouponButton()
 	{
-		Environment.SetEnvironmentVariable("DEVICE_TV", "1");
-		try
+		OnATv(() =>
 		{
 			Launch();
 			Do("click TutorialClose", "wait 1", "select CouponButton", "click CouponButton", "wait 1", "type CouponInput WELCOME500", "wait 1");
 			Assert.Equal("CouponOK", Shown("TitleSelection"));
 			Do("click CouponClose", "wait 1");
 			Assert.Equal("CouponButton", Shown("TitleSelection"));
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("DEVICE_TV", null);
-		}
+		});
 	}
 }
