@@ -95,7 +95,7 @@ public class GameUI : MonoBehaviour
 	private bool isRecorded = false;
 	private bool isThumbnail = false;
 
-	private bool isAvailable = false;
+	private bool isBusy = false;
 	private bool isReviveAD = false;
 
 	private bool isDontPause = false;
@@ -321,16 +321,15 @@ public class GameUI : MonoBehaviour
 					if (!isInfinite) {
 						// Stage index is zero-based; the label shows it one-based, e.g. index 0
 						// reads "1. name".
-						int stageCount = GameManager.Instance.GetStageIndex () + 1;
-						if (stageCount > 0) {
-							StageData data = GameManager.Instance.GetStageData (stageCount - 1);
-							string nameCode = string.IsNullOrEmpty (data.nameCode) ? data.name : Localization.Instance.Get (data.nameCode);
+						int stageNumber = GameManager.Instance.GetStageIndex () + 1;
+						if (stageNumber > 0) {
+							StageData data = GameManager.Instance.GetStageData (stageNumber - 1);
+							string stageName = string.IsNullOrEmpty (data.nameCode) ? data.name : Localization.Instance.Get (data.nameCode);
 							textStageInfo [i].font = Localization.Instance.GetFont ();
-							textStageInfo [i].text = string.Format ("{0}. {1}", stageCount, nameCode);
+							textStageInfo [i].text = string.Format ("{0}. {1}", stageNumber, stageName);
 						}
 					} else {
-						int stageCount = InfiniteManager.Instance.GetScore ();
-						textStageInfo [i].text = stageCount.ToString ();
+						textStageInfo [i].text = InfiniteManager.Instance.GetScore ().ToString ();
 					}
 				}
 			}
@@ -358,9 +357,9 @@ public class GameUI : MonoBehaviour
 			}
 			// active title
 			if (textStageName != null) {
-				string nameCode = string.IsNullOrEmpty (data.nameCode) ? data.name : Localization.Instance.Get (data.nameCode);
+				string stageName = string.IsNullOrEmpty (data.nameCode) ? data.name : Localization.Instance.Get (data.nameCode);
 				textStageName.font = Localization.Instance.GetFont ();
-				textStageName.text = nameCode;
+				textStageName.text = stageName;
 			}
 			// active current level
 			if (textLevel != null) {
@@ -538,9 +537,9 @@ public class GameUI : MonoBehaviour
 		if (Application.internetReachability == NetworkReachability.NotReachable) {
 			return;
 		}
-		// isAvailable blocks a second tap while the advert is showing; ReviveResult clears it.
-		if (!isAvailable) {
-			isAvailable = true;
+		// isBusy blocks a second tap while the advert is showing; ReviveResult clears it.
+		if (!isBusy) {
+			isBusy = true;
 			if (GameManager.Instance.IsNoADs) {
 				ReviveResult ();
 			} else {
@@ -564,7 +563,7 @@ public class GameUI : MonoBehaviour
 	
 	private void ReviveResult() {
 		ReviveUI ();
-		isAvailable = false;
+		isBusy = false;
 		isReviveAD = true;
 	}
 
@@ -911,14 +910,14 @@ public class GameUI : MonoBehaviour
 	}
 	
 	public void ShowNoADs() {
-		if (!isAvailable) {
-			isAvailable = true;
+		if (!isBusy) {
+			isBusy = true;
 			if (noADsUI != null) {
 				noADsUI.Show(() => {
 					if (isInfinite) {
 						CheckReviveADsUI();
 					}
-					isAvailable = false;
+					isBusy = false;
 				});
 			}
 		}
