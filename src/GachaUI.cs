@@ -58,25 +58,25 @@ public class GachaUI : MonoBehaviour {
 		
 		// Only 0 (iOS) and 1 (every other platform) are ever assigned, so the unfiltered pool
 		// below is never used.
-		int selector = -1;
+		int platform = -1;
 		
 		if(Application.platform == RuntimePlatform.IPhonePlayer)
 		{
-			selector = 0;
+			platform = 0;
 		}
 		else
 		{
-			selector = 1;
+			platform = 1;
 		}
 		
-		if(selector == 0)
+		if(platform == 0)
 		{
 			// Excludes the first entry of animalData, entries marked isNoGacha, and entries not
 			// flagged for the current platform.
 			animals = GameManager.Instance.animalData.FindAll(a => 
 				a != GameManager.Instance.animalData[0] && !a.isNoGacha && a.isIOS == true);
 		}
-		else if(selector == 1)
+		else if(platform == 1)
 		{
 			animals = GameManager.Instance.animalData.FindAll(a => 
 				a != GameManager.Instance.animalData[0] && !a.isNoGacha && a.isAndroid == true);
@@ -283,8 +283,8 @@ public class GachaUI : MonoBehaviour {
 	public void SelectAnimal()
 	{
 		// Maps the pool index back to the full animalData index that ChangeAnimal expects.
-		int resultIndex2 = GameManager.Instance.animalData.IndexOf(animals[resultIndex]);
-		GameManager.Instance.ChangeAnimal(resultIndex2);
+		int animalIndex = GameManager.Instance.animalData.IndexOf(animals[resultIndex]);
+		GameManager.Instance.ChangeAnimal(animalIndex);
 		CloseGacha();
 	}
 	
