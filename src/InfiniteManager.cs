@@ -24,7 +24,7 @@ public class InfiniteManager : MonoBehaviour
     private int currentStage = -1;
     private int totalLevel;
     private int levelIndex;
-    private int reviveRemain;
+    private int reviveCount;
     private int score;
 
     private GameObject[] loadLevel;
@@ -58,7 +58,7 @@ public class InfiniteManager : MonoBehaviour
         isDouble = false;
         levelIndex = 0;
         totalLevel = 0;
-        reviveRemain = 0;
+        reviveCount = 0;
         currentStage = -1;
 
         if (loadLevel != null)
@@ -153,7 +153,7 @@ public class InfiniteManager : MonoBehaviour
 
     public int CheckRevive()
     {
-        return reviveRemain;
+        return reviveCount;
     }
 
     public int GetLevel()
@@ -275,7 +275,7 @@ public class InfiniteManager : MonoBehaviour
         }
 
         score = 0;
-        reviveRemain = 0;
+        reviveCount = 0;
 
         StageInfo info = stage.GetComponent<StageInfo>();
 
@@ -298,7 +298,7 @@ public class InfiniteManager : MonoBehaviour
     {
         if (isCount)
         {
-            reviveRemain++;
+            reviveCount++;
         }
 
         isGameOver = false;

@@ -42,7 +42,7 @@ public class StageManager : MonoBehaviour {
 
     private bool isRecord = false;
 
-    private int reviveRemain = 0;
+    private int reviveCount = 0;
 
     private int hiddenAnimal = -1;
 
@@ -99,7 +99,7 @@ public class StageManager : MonoBehaviour {
 
     private void Start()
     {
-        reviveRemain = 0;
+        reviveCount = 0;
 
         if (GameManager.Instance != null)
         {
@@ -723,7 +723,7 @@ public class StageManager : MonoBehaviour {
         }
 
         // Restart resets the revive count, so the NeverDie quest is judged per run.
-        reviveRemain = 0;
+        reviveCount = 0;
 
         StageInfo stageInfo = stage.GetComponent<StageInfo>();
         if (stageInfo != null)
@@ -756,7 +756,7 @@ public class StageManager : MonoBehaviour {
     {
         // Counts only revives the caller marks as counted; CheckRevive returns this for the
         // NeverDie quest.
-        if (isCount) reviveRemain++;
+        if (isCount) reviveCount++;
 
         isGameOver = false;
 
@@ -958,6 +958,6 @@ public class StageManager : MonoBehaviour {
 
     public int CheckRevive()
     {
-        return reviveRemain;
+        return reviveCount;
     }
 }
