@@ -109,23 +109,23 @@ public class InfiniteManager : MonoBehaviour
             List<int> level = new List<int>();
 
             //진행 가능한 스테이지 범위
-            int stage = GameManager.Instance.LastStage() - 1;
+            int lastStage = GameManager.Instance.LastStage() - 1;
 
             totalLevel = GameManager.Instance.stageData.Count * 20;
 
             // The first run shuffles the reached levels first and the remaining ones after, e.g.
             // stage 1 level 5 gives 0 to 24, then 25 up to totalLevel.
-            if (isInit && stage < GameManager.Instance.stageData.Count)
+            if (isInit && lastStage < GameManager.Instance.stageData.Count)
             {
-                int levelIndex = GameManager.Instance.GetStageData(stage).level;
+                int stageLevel = GameManager.Instance.GetStageData(lastStage).level;
 
-                int[] randomLevelsListTmp = MyUtils.SRandomNumbers(0, ((stage) * 20 + levelIndex), (((stage) * 20 + levelIndex)));
+                int[] randomLevelsListTmp = MyUtils.SRandomNumbers(0, ((lastStage) * 20 + stageLevel), (((lastStage) * 20 + stageLevel)));
                 for (int i = 0; i < randomLevelsListTmp.Length; i++)
                 {
                     level.Add(randomLevelsListTmp[i]);
                 }
 
-                randomLevelsListTmp = MyUtils.SRandomNumbers(((stage) * 20 + levelIndex), totalLevel, (totalLevel - ((stage) * 20 + levelIndex)));
+                randomLevelsListTmp = MyUtils.SRandomNumbers(((lastStage) * 20 + stageLevel), totalLevel, (totalLevel - ((lastStage) * 20 + stageLevel)));
                 for (int i = 0; i < randomLevelsListTmp.Length; i++)
                 {
                     level.Add(randomLevelsListTmp[i]);
