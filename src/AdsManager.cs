@@ -109,23 +109,23 @@ public class AdsManager : MonoBehaviour
 
 	public void ShowTextAD()
 	{
-		string adStopKey = string.Empty;
+		string mediaKey = string.Empty;
 		string adKey = string.Empty;
 
 		if (Application.platform == RuntimePlatform.IPhonePlayer)
 		{
-			adStopKey = "IMOBILE_MEDIA_ID_IOS";
+			mediaKey = "IMOBILE_MEDIA_ID_IOS";
 			adKey = "IMOBILE_SPOT_ID_IOS";
 		}
 		else
 		{
-			adStopKey = "IMOBILE_MEDIA_ID_ANDROID";
+			mediaKey = "IMOBILE_MEDIA_ID_ANDROID";
 			adKey = "IMOBILE_SPOT_ID_ANDROID";
 		}
 
 		if (!isInitTextAD)
 		{
-			IMobileSdkAdsUnityPlugin.registerFullScreen("IMOBILE_PUBLISHER_ID", adStopKey, adKey);
+			IMobileSdkAdsUnityPlugin.registerFullScreen("IMOBILE_PUBLISHER_ID", mediaKey, adKey);
 			isInitTextAD = true;
         }
 		IMobileSdkAdsUnityPlugin.start(adKey);
