@@ -64,8 +64,8 @@ namespace Nex8Tracking {
     /// Widens List&lt;T&gt; to List&lt;JsonObject&gt; so that Item or Member lists can be wrapped
     /// in one JsonObjectArray.
     /// </summary>
-    static private JsonObjectArray ToJsonObjectArray<T>(List<T> list) where T : JsonObject { return new JsonObjectArray(list.ConvertAll<JsonObject>(delegate(T c){return jt<T>(c);})); }
-    static private JsonObject jt<T>(T c) where T:JsonObject {return c;}
+    static private JsonObjectArray ToJsonObjectArray<T>(List<T> list) where T : JsonObject { return new JsonObjectArray(list.ConvertAll<JsonObject>(delegate(T c){return AsJsonObject<T>(c);})); }
+    static private JsonObject AsJsonObject<T>(T c) where T:JsonObject {return c;}
   }
 
   /// <summary>
