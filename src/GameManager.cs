@@ -57,7 +57,7 @@ public class GameManager : MonoBehaviour
 	private int bestInfinite;
 	private int reviewStage;
         
-	private string freeCoin = string.Empty;
+	private string freeCoinTime = string.Empty;
 	private bool isLoadLevel;
         
     private string[] usedCoupon;
@@ -329,7 +329,7 @@ public class GameManager : MonoBehaviour
 
         // With no saved time, the default is "now", so the gift is ready right away on a first
         // launch.
-        freeCoin = PlayerPrefs.GetString("Free Coins", UnbiasedTime.Instance.Now().ToString());
+        freeCoinTime = PlayerPrefs.GetString("Free Coins", UnbiasedTime.Instance.Now().ToString());
         // 사용된 쿠폰 목록을 가져온다
         string couponList = PlayerPrefs.GetString("UsedCoupon", string.Empty);
         // Splitting an empty list yields one empty entry, so an empty code already counts as used.
@@ -437,7 +437,7 @@ public class GameManager : MonoBehaviour
     /// <returns></returns>
     public bool CheckFreeGift()
     {
-        return DateTime.Parse(freeCoin) <= UnbiasedTime.Instance.Now();
+        return DateTime.Parse(freeCoinTime) <= UnbiasedTime.Instance.Now();
     }
 
     /// <summary>
@@ -449,7 +449,7 @@ public class GameManager : MonoBehaviour
     public string[] RemainFreeGift(bool isHour, string readyName = "READY")
     {
         // Ticks left until the stored gift time; zero or less means the gift is ready.
-        long remainTime = DateTime.Parse(freeCoin).Ticks - UnbiasedTime.Instance.Now().Ticks;
+        long remainTime = DateTime.Parse(freeCoinTime).Ticks - UnbiasedTime.Instance.Now().Ticks;
         string[] text = null;
         if (remainTime > 0)
         {
@@ -481,8 +481,8 @@ public class GameManager : MonoBehaviour
         isGetFreeGold = false;
         // freeInterval is in minutes; the default 360 puts the next gift six hours out.
         DateTime time = UnbiasedTime.Instance.Now().AddMinutes(freeInterval);
-        freeCoin = time.ToString();
-        PlayerPrefs.SetString("Free Coins", freeCoin);
+        freeCoinTime = time.ToString();
+        PlayerPrefs.SetString("Free Coins", freeCoinTime);
         PlayerPrefs.Save();
 
         if (isNoPush == false)
