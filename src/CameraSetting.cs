@@ -46,8 +46,8 @@ public class CameraSetting : MonoBehaviour
 
 		// Compares the screen with 16:9. For 2560x1080, ratio_x = 160 and ratio_y = 120, so the
 		// screen is wider and gets side bars. Equal ratios change nothing.
-		float ratio_x = (float)Screen.width / 16f;
-		float ratio_y = (float)Screen.height / 9f;
+		float ratio_x = Screen.width / 16f;
+		float ratio_y = Screen.height / 9f;
 
 		if (ratio_x > ratio_y)
 		{

@@ -29,7 +29,7 @@ public class CaptureResult : MonoBehaviour {
 	public void InitCapture(float delay, int _width, GameObject[] _hideObject = null, GameObject[] _showObject = null, System.Action callback = null) {
 		width = _width;
 		// Height follows the screen aspect, e.g. 1080 wide on a 1920x1080 screen gives 607.5.
-		height = _width * ((float)Screen.height / (float)Screen.width);
+		height = _width * ((float)Screen.height / Screen.width);
 		Debug.Log(height);
 
 		if(capture != null) {

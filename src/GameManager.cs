@@ -958,7 +958,7 @@ public class GameManager : MonoBehaviour
                 one.SetLevelStatus(level - 1, levelStatus, false);
                 // Completion percent from the level SetLevel returns: level 5 of 20 gives 25.
                 // Integer truncation rounds down.
-                int percent = (int)((float)one.SetLevel(level, false)/(float)one.levelCount * 100);
+                int percent = (int)((float)one.SetLevel(level, false)/one.levelCount * 100);
                 SetAchieveStage(index + 1, percent);
             }
             // 점수에 대한 업데이트 진행

@@ -126,7 +126,7 @@ public class GameUI : MonoBehaviour
 		float w = captureSize;
 		// Keeps the screen aspect at a fixed width, e.g. 480 wide on a 1080x1920 screen gives
 		// 480x853.
-		float h = captureSize * ((float)Screen.height/(float)Screen.width);
+		float h = captureSize * ((float)Screen.height/Screen.width);
 		captureTexture = new Texture2D ((int)w, (int)h);
 	}
 	
@@ -228,7 +228,7 @@ public class GameUI : MonoBehaviour
 				questTextObject.SetActive (questCount > 0);
 				if (questCompleteText != null) {
 					questCompleteText.font = Localization.Instance.GetFont ();
-					questCompleteText.text = string.Format (Localization.Instance.Get (questCompleteMsg), (int)questCount);
+					questCompleteText.text = string.Format (Localization.Instance.Get (questCompleteMsg), questCount);
 				}
 			}
 		}
@@ -766,7 +766,7 @@ public class GameUI : MonoBehaviour
 		float timer = 0f;
 		// The 0.05 margin ends the loop just before the full time, so the shown number runs 3, 2,
 		// 1 without flashing 0.
-		while (timer < (float)ResumeTime - 0.05f) {
+		while (timer < ResumeTime - 0.05f) {
 			timer = Time.realtimeSinceStartup - curTime;
 			if (textCount != null) {
 				textCount.text = (ResumeTime - (int)timer).ToString ();
@@ -826,7 +826,7 @@ public class GameUI : MonoBehaviour
 			while (timer < 1f) {
 				// Clamping to 1 makes the last frame land exactly on the target.
 				timer = Mathf.Min (1f, timer + Time.deltaTime / duration);
-				afterCoin = (int)Mathf.Lerp ((float)before, (float)value, timer);
+				afterCoin = (int)Mathf.Lerp (before, value, timer);
 				if (textCoins != null) {
 					textCoins.text = afterCoin.ToString ();
 				}

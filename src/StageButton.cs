@@ -293,13 +293,13 @@ public class StageButton : MonoBehaviour, ISelectHandler
     {
         if (toggle == null)
         {
-            toggle = GetComponent<Toggle>() as Toggle;
+            toggle = GetComponent<Toggle>();
         }
 
         if(toggle != null)
         {
             // The group comes from the parent, so only one stage button in that parent can be on.
-            toggleGroup = transform.parent.GetComponent<ToggleGroup>() as ToggleGroup;
+            toggleGroup = transform.parent.GetComponent<ToggleGroup>();
 
             toggle.group = toggleGroup;
             toggle.isOn = selected;

@@ -199,7 +199,7 @@ public class StageData
     {
         // Example: level 5 of 20 gives 25; locked or level 0 gives 0.
         if (level > 0)
-            return (int)((float)level / (float)levelCount * 100f);
+            return (int)((float)level / levelCount * 100f);
 
         return 0;
     }

@@ -82,8 +82,8 @@ public class StageLevelItemUI : MonoBehaviour
 
         if (levelText != null)
         {
-            levelTextShadow = levelText.GetComponent<Shadow>() as Shadow;
-            levelTextOutline = levelText.GetComponent<Outline>() as Outline;
+            levelTextShadow = levelText.GetComponent<Shadow>();
+            levelTextOutline = levelText.GetComponent<Outline>();
         }
 
         if(toggle != null)
