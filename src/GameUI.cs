@@ -123,11 +123,10 @@ public class GameUI : MonoBehaviour
 	
 	void HandleRecordingStarted ()
 	{
-		float w = captureSize;
 		// Keeps the screen aspect at a fixed width, e.g. 480 wide on a 1080x1920 screen gives
 		// 480x853.
 		float h = captureSize * ((float)Screen.height/Screen.width);
-		captureTexture = new Texture2D ((int)w, (int)h);
+		captureTexture = new Texture2D (captureSize, (int)h);
 	}
 	
 	void HandleThumbnailTextureReady (Texture2D texture, bool portrait)
