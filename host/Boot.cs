@@ -13,7 +13,7 @@ using UnityEngine.UI;
 public static class Boot
 {
 	public static readonly string[] StageNames = { "Forest", "Beach", "Snow" };
-	public static readonly int[] LevelCounts = { 20, 20, 20 };
+	public static readonly int[] LevelCounts = { Prefabs.LevelsPerStage, Prefabs.LevelsPerStage, Prefabs.LevelsPerStage };
 	public static readonly string[] AnimalNames = { "Shiba", "Poodle", "Husky", "Corgi" };
 
 	public static void Start()

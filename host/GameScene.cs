@@ -57,13 +57,13 @@ public static class GameScene
 		}
 		else
 		{
-			StageManager stage = Make.Add<StageManager>("StageManager", null, false);
-			stage.stages = stages;
-			stage.gameLight = light;
-			stage.cameraAnimator = shake;
-			stage.hiddenAnimalUI = BuildHiddenAnimal(ui.transform);
-			stage.openStageUI = BuildOpenStage(ui.transform);
-			manager = stage.gameObject;
+			StageManager stageManager = Make.Add<StageManager>("StageManager", null, false);
+			stageManager.stages = stages;
+			stageManager.gameLight = light;
+			stageManager.cameraAnimator = shake;
+			stageManager.hiddenAnimalUI = BuildHiddenAnimal(ui.transform);
+			stageManager.openStageUI = BuildOpenStage(ui.transform);
+			manager = stageManager.gameObject;
 		}
 		foreach (GameObject root in new[] { camera.gameObject, light.gameObject, ui.gameObject, manager })
 		{
@@ -158,8 +158,7 @@ public static class GameScene
 		// The capture of the result (Screenshot.png) and the share preview shown before sharing.
 		ui.captureClear = Make.Obj("SharePreview", c, false);
 		RawImage preview = Make.Add<RawImage>("SharePreviewImage", ui.captureClear.transform);
-		GameObject shareClose = ui.captureClear;
-		Click("SharePreviewClose", ui.captureClear.transform, () => shareClose.SetActive(false), "GAME_CLOSE");
+		Click("SharePreviewClose", ui.captureClear.transform, () => ui.captureClear.SetActive(false), "GAME_CLOSE");
 		GameObject logo = Make.Obj("CaptureLogo", c, false);
 		Make.Label("CaptureLogoText", logo.transform, "GAME_CAPTURE_LOGO");
 		ui.captureHide = new[] { coinBar };
