@@ -124,7 +124,7 @@ namespace UnityEngine.UI
 			get
 			{
 				ColorBlock c;
-				c.normalColor = new Color(1f, 1f, 1f, 1f);
+				c.normalColor = Color.white;
 				c.disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f);
 				return c;
 			}
