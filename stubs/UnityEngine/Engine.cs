@@ -13,11 +13,10 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal string methodName;
-		internal IEnumerator routine;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal int yieldFrame;
-		internal float waitStart, waitStartReal;
+		internal float waitStart;
 		internal bool done;
 	}
 
@@ -312,7 +311,7 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
-			Coroutine co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+			Coroutine co = new Coroutine { owner = owner, methodName = methodName };
 			if (routine == null || !owner.gameObject.activeInHierarchy)
 			{
 				if (routine != null)
@@ -383,7 +382,6 @@ namespace UnityEngine
 				co.wait = current;
 				co.yieldFrame = frameCount;
 				co.waitStart = Time.time;
-				co.waitStartReal = Time.realtimeSinceStartup;
 				return;
 			}
 		}
@@ -406,10 +404,6 @@ namespace UnityEngine
 			if (w is WaitForSeconds)
 			{
 				return Time.time - co.waitStart >= ((WaitForSeconds)w).seconds;
-			}
-			if (w is WaitForSecondsRealtime)
-			{
-				return Time.realtimeSinceStartup - co.waitStartReal >= ((WaitForSecondsRealtime)w).seconds;
 			}
 			if (w is Coroutine)
 			{
@@ -690,7 +684,6 @@ namespace UnityEngine
 		{
 			GameObject copy = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
 			copy.tag = source.tag;
-			copy.layer = source.layer;
 			copy.SetActiveRaw(source.activeSelf);
 			map[source] = copy;
 			map[source.transform] = copy.transform;

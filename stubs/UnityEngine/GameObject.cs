@@ -20,11 +20,6 @@ namespace UnityEngine
 		bool active = true;
 
 		public string tag = "Untagged";
-		public int layer;
-
-		public GameObject() : this("New Game Object")
-		{
-		}
 
 		public GameObject(string name, params Type[] components)
 		{
@@ -185,11 +180,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject go in Engine.objects.ToArray())
@@ -293,24 +283,9 @@ namespace UnityEngine
 			Engine.StopCoroutines(this, c => c.methodName == methodName);
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Engine.StopCoroutines(this, c => c.routine == routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			Engine.StopCoroutines(this, c => c == routine);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			Engine.Invoke(this, methodName, time, -1f);
-		}
-
-		public void CancelInvoke()
-		{
-			Engine.invokes.RemoveAll(i => i.target == this);
 		}
 
 		public void CancelInvoke(string methodName)

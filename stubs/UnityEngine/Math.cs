@@ -21,7 +21,6 @@ namespace UnityEngine
 
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
 
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
@@ -312,7 +311,6 @@ namespace UnityEngine
 			this.a = a;
 		}
 
-		public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
 
 		public static implicit operator Color32(Color c)
 		{
@@ -386,7 +384,6 @@ namespace UnityEngine
 	{
 		public float time, value, inTangent, outTangent;
 
-		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
 
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{

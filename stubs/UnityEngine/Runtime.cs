@@ -42,16 +42,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForSecondsRealtime : YieldInstruction
-	{
-		internal readonly float seconds;
-
-		public WaitForSecondsRealtime(float time)
-		{
-			seconds = time;
-		}
-	}
-
 	public sealed class WaitForEndOfFrame : YieldInstruction
 	{
 	}
@@ -364,11 +354,6 @@ namespace UnityEngine
 		public static Object Load(string path, Type type)
 		{
 			return Engine.ResourceResolver == null ? null : Engine.ResourceResolver(path, type);
-		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path, typeof(T)) as T;
 		}
 
 		public static AsyncOperation UnloadUnusedAssets()

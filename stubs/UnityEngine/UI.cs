@@ -20,7 +20,7 @@ namespace UnityEngine
 	[Serializable]
 	public class RectOffset
 	{
-		public int left, right, top, bottom;
+		public int left, right;
 	}
 }
 
